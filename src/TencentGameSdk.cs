@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+
+public class TencentGameSdk : MonoBehaviour
+{
+    private static readonly string SDK_JAVA_CLASS = "cn.tencent.gamesdk.unity3d.TencentGameSdk";
+
+    public static void init()
+    {
+        log(string.Format("Unity3D init calling..."));
+        callSdkApi("initSDK");
+    }
+
+    public static void login(String account)
+    {
+        log(string.Format("Unity3D login calling..."));
+        callSdkApi("login", account);
+    }
+
+    public static void logout()
+    {
+        log(string.Format("Unity3D logout calling..."));
+        callSdkApi("logout");
+    }
+
+    public static void destroy()
+    {
+        log(string.Format("Unity3D destroy calling..."));
+        callSdkApi("destroy");
+    }
+
+    private static void callSdkApi(string apiName, params object[] args)
+    {
+        using (AndroidJavaClass jc = new AndroidJavaClass(SDK_JAVA_CLASS))
+        {
+            jc.CallStatic(apiName, args);
+        }
+    }
+
+    private static void log(string msg)
+    {
+        MonoBehaviour.print(msg);
+    }
+}
