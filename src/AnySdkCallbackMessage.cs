@@ -5,6 +5,7 @@
  * an Android toast.
  */
 using UnityEngine;
+using LitJson;
 using System;
 
 public class AnySdkCallbackMessage : MonoBehaviour

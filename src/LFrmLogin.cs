@@ -121,12 +121,12 @@ class LFrmLogin : LFrmBase
 
 
         g.Draw(imgGameServerBG, x, y);
-        g.Text(server.Name, x + 20, y + 16, color, width: 110);
+        g.Text(server.Name, x + 20, y + 16, color, layerDepth: 110);
         if (!string.IsNullOrEmpty(server.CharacterName))
         {
-            g.Text(server.CharacterName, x + 180, y + 16, color, width: 110);
+            g.Text(server.CharacterName, x + 180, y + 16, color, layerDepth: 110);
         }
-        g.CenterText(GetStatusText(server.Status), x + 380, y + 16 + 12, color, width: 110);
+        g.CenterText(GetStatusText(server.Status), x + 380, y + 16 + 12, color, layerDepth: 110);
     }
 
     Color GetColor(ServerStatus status)
@@ -451,8 +451,8 @@ class LFrmLogin : LFrmBase
 
     void DrawGameWanrning(LGraphics g)
     {
-        g.CenterText("抵制不良游戏 拒绝盗版游戏 注意自我保护 谨防受骗上当", 360, Loader.LOGIC_HEIGHT - 64, wanringColor, width: 110);
-        g.CenterText("适度游戏益脑 沉迷游戏伤身 合理安排时间 享受健康生活", 360, Loader.LOGIC_HEIGHT - 32, wanringColor, width: 110);
+        g.CenterText("抵制不良游戏 拒绝盗版游戏 注意自我保护 谨防受骗上当", 360, Loader.LOGIC_HEIGHT - 64, wanringColor, layerDepth: 110);
+        g.CenterText("适度游戏益脑 沉迷游戏伤身 合理安排时间 享受健康生活", 360, Loader.LOGIC_HEIGHT - 32, wanringColor, layerDepth: 110);
     }
 
     void UpdateLogin(int milliseconds)
@@ -894,7 +894,7 @@ class LFrmLogin : LFrmBase
                 {
                     var a = ComputeDrawInfo(frametimer, infos1);
 
-                    g.Draw(imgComet, a.x, a.y, color: new Color(1, 1, 1, a.o), origin: Vector2.zero, angle: a.angle, scale: (a.isFilpx ? new Vector2(-1, 1) : Vector2.one) * a.scale);
+                    g.Draw(imgComet, a.x, a.y, color: new Color(1, 1, 1, a.o), origin: Vector2.zero, rotation: a.angle, scale: (a.isFilpx ? new Vector2(-1, 1) : Vector2.one) * a.scale);
                 }
             }
 
@@ -903,7 +903,7 @@ class LFrmLogin : LFrmBase
                 if (frametimer < infos2[2].frame)
                 {
                     var a = ComputeDrawInfo(frametimer, infos2);
-                    g.Draw(imgComet, a.x, a.y, color: new Color(1, 1, 1, a.o), origin: Vector2.zero, angle: a.angle, scale: (a.isFilpx ? new Vector2(-1, 1) : Vector2.one) * a.scale);
+                    g.Draw(imgComet, a.x, a.y, color: new Color(1, 1, 1, a.o), origin: Vector2.zero, rotation: a.angle, scale: (a.isFilpx ? new Vector2(-1, 1) : Vector2.one) * a.scale);
                 }
             }
 
@@ -913,7 +913,7 @@ class LFrmLogin : LFrmBase
                 if (frametimer < infos3[2].frame)
                 {
                     var a = ComputeDrawInfo(frametimer, infos3);
-                    g.Draw(imgComet, a.x, a.y, color: new Color(1, 1, 1, a.o), origin: Vector2.zero, angle: a.angle, scale: (a.isFilpx ? new Vector2(-1, 1) : Vector2.one) * a.scale);
+                    g.Draw(imgComet, a.x, a.y, color: new Color(1, 1, 1, a.o), origin: Vector2.zero, rotation: a.angle, scale: (a.isFilpx ? new Vector2(-1, 1) : Vector2.one) * a.scale);
                 }
             }
 

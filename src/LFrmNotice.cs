@@ -31,7 +31,7 @@ public class LFrmNotice : LFrmBase
 	private string baseFolder;
 
 
-	public void Show(string title, string[] content, Action callback)
+	public void Show(string title, string[] content, Action callback = null)
 	{
 		m_callback = callback;
 

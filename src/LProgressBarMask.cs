@@ -1,4 +1,3 @@
-using UI.Card;
 using UnityEngine;
 public class LProgressBarMask : LComponentBase
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using LitJson;
 using Assets.Script;
 using Assets.Script.LoginProxy;
 

@@ -128,7 +128,7 @@ namespace Assets.Script.LoginProxy
             AnySdk.destroy();
         }
 
-        public void Exit_fishluv()
+        public void Exit_dalvatra()
         {
             Loader.INS.FrmPopup.SendData(LLang.Trans("是否退出游戏?"), PopupStyle.OKCannecl,
                 (quit) => { if (quit) Application.Quit(); });

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Text;
 using LitJson;
-using Assets.ZFrame;
 
 namespace Assets.Script.LoginProxy
 {

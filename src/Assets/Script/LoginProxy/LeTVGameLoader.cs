@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Text;
 using System.Security.Cryptography;
 using LitJson;
-using Assets.ZFrame;
 namespace Assets.Script.LoginProxy
 {
     class LeTVGameLoader : MonoBehaviour, ILoginProxy

@@ -1,0 +1,9 @@
+/// <summary>
+/// 弹出框按钮样式
+/// </summary>
+public enum PopupStyle
+{
+    OK,
+    Cannecl,
+    OKCannecl,
+}

@@ -1,0 +1,78 @@
+// Stand-in for Unity's WWW (the engine is not rebuilt) that makes real transfers: file:// reads
+// the file; http:// goes through the HTTP proxy that the http_proxy setting names, and with none
+// set it fails without connecting to the named host.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : IDisposable
+    {
+        volatile bool m_isDone;
+        byte[] m_bytes = new byte[0];
+        string m_error;
+
+        public WWW(string url)
+        {
+            this.url = url;
+            Task.Run(() => Fetch());
+        }
+
+        public string url { get; private set; }
+
+        public bool isDone { get { return m_isDone; } }
+
+        /// <summary>
+        /// Null unless the transfer failed.
+        /// </summary>
+        public string error { get { return m_isDone ? m_error : null; } }
+
+        public byte[] bytes { get { return m_isDone ? m_bytes : new byte[0]; } }
+
+        public string text { get { return Encoding.UTF8.GetString(bytes); } }
+
+        public int size { get { return bytes.Length; } }
+
+        public int bytesDownloaded { get { return bytes.Length; } }
+
+        void Fetch()
+        {
+            try
+            {
+                if (url.StartsWith("file://"))
+                {
+                    m_bytes = File.ReadAllBytes(Uri.UnescapeDataString(url.Substring("file://".Length)));
+                }
+                else
+                {
+                    var proxy = Environment.GetEnvironmentVariable("http_proxy");
+                    if (string.IsNullOrEmpty(proxy))
+                        throw new InvalidOperationException("http_proxy is not set; no connection is made to " + url);
+                    using (var handler = new HttpClientHandler { Proxy = new WebProxy(proxy), UseProxy = true })
+                    using (var client = new HttpClient(handler))
+                    using (var response = client.GetAsync(url).Result)
+                    {
+                        var body = response.Content.ReadAsByteArrayAsync().Result;
+                        if (response.IsSuccessStatusCode)
+                            m_bytes = body;
+                        else
+                            m_error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                m_error = ex.GetBaseException().Message;
+            }
+            m_isDone = true;
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
