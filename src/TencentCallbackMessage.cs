@@ -89,7 +89,7 @@ public class TencentCallbackMessage : MonoBehaviour
     {
         log(String.Format("AnySdkCallbackMessage - OnChangeAccountCallback: code={0}", code));
         Debug.Log(String.Format("AnySdkCallbackMessage - OnChangeAccountCallback: code={0}", code));
-        OnLoginResult(code, (JsonData)msg);
+        OnLoginResult(code, JsonMapper.ToObject(msg));
     }
 
     private void OnExitSDK(int code, string msg)
