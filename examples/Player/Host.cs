@@ -96,7 +96,8 @@ public class Host
     }
 
     /// <summary>
-    /// Holds button 0 down from (x1, y1) to (x2, y2) over the given frames, then lets it go.
+    /// Holds button 0 down from (x1, y1) to (x2, y2) over the given frames, then lets it go for
+    /// two frames: the release, and a rest after which a new press starts afresh.
     /// </summary>
     void Press(float x1, float y1, float x2, float y2, int count)
     {
@@ -111,5 +112,6 @@ public class Host
             });
         }
         m_frames.Enqueue(() => Input.mouseButton0 = false);
+        m_frames.Enqueue(() => { });
     }
 }
