@@ -1,17 +1,58 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Mathf = System.MathF;
 using Xunit;
 
-public class UiKitTests
+/// <summary>
+/// Deploys and loads the bundled content once, through a started device, for the components.
+/// </summary>
+public sealed class ContentFixture : IDisposable
 {
+    readonly Device m_device = new Device("baidu");
+
+    public ContentFixture()
+    {
+        Assert.True(m_device.WaitFor(() => m_device.LoginButtonShown));
+    }
+
+    public void Dispose()
+    {
+        m_device.Dispose();
+    }
+}
+
+class TestForm : LFrmBase
+{
+    public readonly List<LComponentBase> Components = new List<LComponentBase>();
+    public Action<LGraphics> Drawing;
+
+    protected override void OnUpdate(int milliseconds)
+    {
+        foreach (var component in Components)
+            component.Update(milliseconds);
+    }
+
+    protected override void OnDraw(LGraphics g)
+    {
+        foreach (var component in Components)
+            component.Draw(g);
+        if (Drawing != null)
+            Drawing(g);
+    }
+}
+
+public class UiKitTests : IClassFixture<ContentFixture>
+{
+    readonly LGraphics m_graphics = new LGraphics();
+
     public UiKitTests()
     {
         PlayerLoop.Reset();
         Screen.width = 720;
         Screen.height = 1280;
-        new GameObject("Main Camera").AddComponent<Camera>();
+        new GameObject("Main Camera").AddComponent<Camera>().transform.position = new Vector3(1, -1, -1);
     }
 
     static LTexture Texture(int width, int height)
@@ -20,18 +61,16 @@ public class UiKitTests
     }
 
     /// <summary>
-    /// The quads the last flush drew, in logical units: x, y, width, height.
+    /// The bounds of each quad of a mesh, in logical units.
     /// </summary>
     static List<Rect> Quads(LGraphics g, Mesh mesh)
     {
         var quads = new List<Rect>();
         for (int i = 0; i < mesh.vertices.Length; i += 4)
         {
-            var topLeft = mesh.vertices[i];
-            var bottomRight = mesh.vertices[i + 2];
-            float x = topLeft.x / g.MVP.m00, y = topLeft.y / g.MVP.m11;
-            quads.Add(new Rect(Mathf.Round(x), Mathf.Round(y),
-                Mathf.Round(bottomRight.x / g.MVP.m00 - x), Mathf.Round(bottomRight.y / g.MVP.m11 - y)));
+            var xs = mesh.vertices.Skip(i).Take(4).Select(v => Mathf.Round(v.x / g.MVP.m00)).ToArray();
+            var ys = mesh.vertices.Skip(i).Take(4).Select(v => Mathf.Round(v.y / g.MVP.m11)).ToArray();
+            quads.Add(new Rect(xs.Min(), ys.Min(), xs.Max() - xs.Min(), ys.Max() - ys.Min()));
         }
         return quads;
     }
@@ -126,5 +165,195 @@ public class UiKitTests
 
         Assert.Equal(new[] { 4f, 10f }, values);
         Assert.Equal(1, completed);
+    }
+
+    /// <summary>
+    /// One frame of a form: the pointer's state, LInput, the form's update and draw; returns the
+    /// quads drawn, in logical units.
+    /// </summary>
+    List<Rect> Frame(TestForm form, bool pressed = false, float x = 0, float y = 0)
+    {
+        PlayerLoop.RunFrame();
+        Input.mouseButton0 = pressed;
+        Input.mousePosition = new Vector3(x, Screen.height - y, 0);
+        LInput.Update();
+        form.Update(16);
+        m_graphics.Begin();
+        form.Draw(m_graphics);
+        m_graphics.End();
+        m_graphics.Flush();
+        return Graphics.LastFrame.SelectMany(d => Quads(m_graphics, d.Value)).ToList();
+    }
+
+    void Tap(TestForm form, float x, float y)
+    {
+        Frame(form);
+        Frame(form, true, x, y);
+        Frame(form, true, x, y);
+        Frame(form, false, x, y);
+        Frame(form);
+    }
+
+    static TestForm Form()
+    {
+        return new TestForm { IsVisable = true };
+    }
+
+    static LImage Logoff { get { return LContent.LoadImage("ui/login/注销.png"); } }
+
+    [Fact]
+    public void GraphicsDrawsImagesTextAndRotatedImages()
+    {
+        var form = Form();
+        form.Drawing = g =>
+        {
+            g.Draw(Logoff, 10, 20);
+            g.Text("a中b", 100, 200);
+            g.Draw(Logoff, 300, 300, rotation: 90);
+        };
+
+        var quads = Frame(form);
+
+        Assert.Equal(new[] { new Rect(10, 20, 120, 56), new Rect(100, 200, 12, 24), new Rect(123, 200, 12, 24), new Rect(244, 300, 56, 120) },
+            quads.OrderBy(q => q.x));
+        Assert.Equal(new Vector2(36, 24), LGraphics.MeasureString("a中b"));
+    }
+
+    [Fact]
+    public void ButtonClicksOnAReleaseInsideOnly()
+    {
+        var form = Form();
+        var button = new LButton(form, Logoff, Logoff) { X = 100, Y = 100 };
+        int clicks = 0;
+        button.Click += (s, e) => clicks++;
+        form.Components.Add(button);
+
+        Tap(form, 150, 120);
+        Assert.Equal(1, clicks);
+
+        Frame(form, true, 150, 120);
+        Frame(form, true, 400, 400);
+        Frame(form, false, 400, 400);
+        Frame(form);
+        Assert.Equal(1, clicks);
+        Assert.False(button.IsPressed);
+    }
+
+    [Fact]
+    public void ZoomButtonClicksWhenItsAnimationEnds()
+    {
+        var form = Form();
+        var button = new LButtonZoom(form, Logoff) { X = 100, Y = 100 };
+        int clicks = 0;
+        button.Click += (s, e) => clicks++;
+        form.Components.Add(button);
+        Frame(form);
+
+        Tap(form, 150, 120);
+        Assert.Equal(0, clicks);
+        Assert.NotEqual(1f, button.CurrentScale);
+        for (int i = 0; i < 20; i++)
+            Frame(form);
+
+        Assert.Equal(1, clicks);
+        Assert.Equal(1f, button.CurrentScale);
+    }
+
+    [Fact]
+    public void TextAreaWrapsOrClipsToItsWidth()
+    {
+        var form = Form();
+        var wrapped = new LTextArea(form) { AutoWidth = false, Width = 30, AllowMultiLine = true, Text = "abcd" };
+        var clipped = new LTextArea(form) { AutoWidth = false, Width = 30, Text = "abcd", Y = 100 };
+        form.Components.Add(wrapped);
+        form.Components.Add(clipped);
+
+        var quads = Frame(form);
+
+        Assert.Equal(new[] { new Rect(0, 0, 12, 24), new Rect(13, 0, 12, 24), new Rect(0, 28, 12, 24), new Rect(13, 28, 12, 24) }, quads.Take(4));
+        Assert.Equal(new float[] { 0, 13, 26, 39 }, quads.Skip(4).Where(q => q.y == 100).Select(q => q.x));
+    }
+
+    [Fact]
+    public void InputBoxTakesTheOnScreenKeyboardsText()
+    {
+        var form = Form();
+        var box = new LInputBox(form, LContent.LoadImage("ui/login/文字底框.png"), 18) { X = 140, Y = 790, Tips = "name" };
+        form.Components.Add(box);
+        Frame(form);
+
+        Tap(form, 300, 800);
+        Assert.True(TouchScreenKeyboard.visible);
+        TouchScreenKeyboard.current.text = "ann";
+        Frame(form);
+        TouchScreenKeyboard.visible = false;
+
+        Assert.Equal("ann", box.Text);
+    }
+
+    [Fact]
+    public void ProgressBarShowsItsValuesShareOfTheImage()
+    {
+        var form = Form();
+        var bar = new LProgressBarMask(form, LContent.LoadImage("ui/login/进度条.png")) { X = 145, Y = 1000, Value = 0.5f };
+        form.Components.Add(bar);
+
+        Assert.Equal(new Rect(145, 1000, 215, 22), Frame(form).Single());
+    }
+
+    [Fact]
+    public void InputMeasuresDragsAndPinches()
+    {
+        var form = Form();
+        Frame(form);
+        Frame(form, true, 100, 100);
+        Frame(form, true, 100, 160);
+        Assert.Equal((0, 60), (LInput.MoveX, LInput.MoveY));
+        Frame(form);
+        Frame(form);
+
+        var scales = new List<float>();
+        foreach (var distance in new[] { 300, 520 })
+        {
+            Input.touches = new[]
+            {
+                new Touch { phase = TouchPhase.Moved, position = new Vector2(100, 100) },
+                new Touch { phase = TouchPhase.Moved, position = new Vector2(100 + distance, 100) },
+            };
+            Frame(form);
+            scales.Add(LInput.NewState.MouseState.Scale);
+        }
+        Input.touches = new Touch[0];
+
+        Assert.Equal(0, scales[0]);
+        Assert.Equal(220 / Mathf.Sqrt(720 * 720 + 1280 * 1280), scales[1], 4);
+        Assert.Equal(LMouseType.Pressed, LInput.MouseType);
+    }
+
+    [Fact]
+    public void EasingsRunFromTheStartToTheEnd()
+    {
+        var easings = new Func<float, float, float, float, float>[]
+        {
+            LBack.EaseIn, LBack.EaseOut, LBack.EaseInOut, LCubic.EaseIn, LCubic.EaseOut, LCubic.EaseInOut,
+            LCircular.EaseIn, LCircular.EaseOut, LCircular.EaseInOut, LLinear.EaseIn,
+        };
+        foreach (var ease in easings)
+        {
+            Assert.Equal(2f, ease(0, 2, 8, 500), 3);
+            Assert.Equal(10f, ease(500, 2, 8, 500), 3);
+        }
+        Assert.Equal(6f, LCubic.EaseInOut(250, 2, 8, 500), 3);
+    }
+
+    [Fact]
+    public void MathHelperRotatesAndMeasures()
+    {
+        var rotation = LMathHepler.Rotate(90, 0, 0, 1);
+
+        Assert.Equal((-1f, 1f), (rotation[1], rotation[4]));
+        Assert.Equal(new Vector2(0, 1), LMathHepler.PointRotate(Vector2.zero, new Vector2(1, 0), 90));
+        Assert.Equal(270, LMathHepler.CalculateRotateAngle(Vector2.zero, new Vector2(1, 0)), 6);
+        Assert.Equal(5, LMathHepler.GetDistance(Vector2.zero, new Vector2(3, 4)));
     }
 }
