@@ -52,8 +52,9 @@ namespace UnityEngine
 
         public static void Save()
         {
+            var lines = Values.Select(p => p.Key + "\t" + p.Value).ToArray();
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllLines(s_path, Values.Select(p => p.Key + "\t" + p.Value));
+            File.WriteAllLines(s_path, lines);
         }
     }
 }
