@@ -75,24 +75,21 @@ public class UiKitTests : IClassFixture<ContentFixture>
         return quads;
     }
 
-    static IList<KeyValuePair<Texture2D, Mesh>> Render(LGraphics g, System.Action<LGraphics> draw)
+    /// <summary>
+    /// One frame of a form that draws what it is given; returns the meshes flushed.
+    /// </summary>
+    IList<KeyValuePair<Texture2D, Mesh>> Render(Action<LGraphics> draw)
     {
-        PlayerLoop.RunFrame();
-        g.Begin();
-        g.Opacity = 1;
-        draw(g);
-        g.End();
-        g.Flush();
+        Frame(new TestForm { IsVisable = true, Drawing = draw });
         return Graphics.LastFrame;
     }
 
     [Fact]
     public void GraphicsBatchesByLayerThenTexture()
     {
-        var g = new LGraphics();
         LTexture a = Texture(64, 64), b = Texture(32, 32);
 
-        var drawn = Render(g, o =>
+        var drawn = Render(o =>
         {
             o.Draw(a, a, 0, 0);
             o.Draw(b, b, 10, 10, layerDepth: 1);
@@ -101,16 +98,15 @@ public class UiKitTests : IClassFixture<ContentFixture>
 
         Assert.Equal(new[] { a.Texture, b.Texture }, drawn.Select(d => d.Key));
         Assert.Equal(new[] { 8, 4 }, drawn.Select(d => d.Value.vertices.Length));
-        Assert.Equal(new Rect(100, 100, 64, 64), Quads(g, drawn[0].Value)[1]);
+        Assert.Equal(new Rect(100, 100, 64, 64), Quads(m_graphics, drawn[0].Value)[1]);
     }
 
     [Fact]
     public void GraphicsClipsToTheClipRectangleUntilEndClip()
     {
-        var g = new LGraphics();
         var a = Texture(50, 50);
 
-        var drawn = Render(g, o =>
+        var drawn = Render(o =>
         {
             o.Clip(0, 0, 100, 100);
             o.Draw(a, a, 80, 70);
@@ -119,26 +115,24 @@ public class UiKitTests : IClassFixture<ContentFixture>
             o.Draw(a, a, 80, 70);
         });
 
-        var quads = Quads(g, drawn.Single().Value);
+        var quads = Quads(m_graphics, drawn.Single().Value);
         Assert.Equal(new[] { new Rect(80, 70, 20, 30), new Rect(80, 70, 50, 50) }, quads);
     }
 
     [Fact]
     public void PrimitivesFillWithTopAndBottomColours()
     {
-        var g = new LGraphics();
-
-        var drawn = Render(g, o => LPrimitives2D.FillRectangle(o, new Rect(10, 20, 30, 40), Color.red, Color.white));
+        var drawn = Render(o => LPrimitives2D.FillRectangle(o, new Rect(10, 20, 30, 40), Color.red, Color.white));
 
         var mesh = drawn.Single().Value;
-        Assert.Equal(new Rect(10, 20, 30, 40), Quads(g, mesh).Single());
+        Assert.Equal(new Rect(10, 20, 30, 40), Quads(m_graphics, mesh).Single());
         Assert.Equal(new[] { Color.red, Color.red, Color.white, Color.white }, mesh.colors);
     }
 
     [Fact]
     public void InputTurnsAPressIntoDownPressedClickedNone()
     {
-        new LGraphics().Begin();
+        m_graphics.Begin();
         Input.mousePosition = new Vector3(100, 1280 - 200, 0);
         var types = new List<LMouseType>();
         foreach (var pressed in new[] { true, true, false, false })

@@ -48,11 +48,13 @@ public class ProxyServer
 
     readonly TcpListener m_listener;
     readonly string m_dataFolder;
+    readonly XElement m_login;
     readonly HashSet<string> m_tokens = new HashSet<string>();
 
     public ProxyServer(int port, string dataFolder)
     {
         m_dataFolder = Path.GetFullPath(dataFolder);
+        m_login = XElement.Load(Path.Combine(m_dataFolder, "login.xml"));
         m_listener = new TcpListener(IPAddress.Loopback, port);
     }
 
@@ -138,13 +140,11 @@ public class ProxyServer
         var query = uri.Query.TrimStart('?').Split('&', StringSplitOptions.RemoveEmptyEntries)
             .Select(p => p.Split('=', 2))
             .ToDictionary(p => Uri.UnescapeDataString(p[0]), p => p.Length > 1 ? Uri.UnescapeDataString(p[1]) : "");
-        var login = XElement.Load(Path.Combine(m_dataFolder, "login.xml"));
-
         var page = uri.Segments.Last();
         if (s_accountParameters.ContainsKey(page))
-            return Encoding.UTF8.GetBytes(Login(login, page, query).ToString());
+            return Encoding.UTF8.GetBytes(Login(page, query).ToString());
 
-        var gameServer = login.Elements("GameServer")
+        var gameServer = m_login.Elements("GameServer")
             .FirstOrDefault(s => (string)s.Attribute("Host") == uri.Host && (int)s.Attribute("Port") == uri.Port);
         if (gameServer != null)
             return Encoding.UTF8.GetBytes(EnterGame(gameServer, query));
@@ -153,7 +153,7 @@ public class ProxyServer
         return path.StartsWith(m_dataFolder + Path.DirectorySeparatorChar) && File.Exists(path) ? File.ReadAllBytes(path) : null;
     }
 
-    XElement Login(XElement login, string page, Dictionary<string, string> query)
+    XElement Login(string page, Dictionary<string, string> query)
     {
         string account;
         query.TryGetValue(s_accountParameters[page], out account);
@@ -173,9 +173,9 @@ public class ProxyServer
             new XElement("NickName", account),
             new XElement("LoginTakon", token),
             new XElement("PlatformAccountId", page.Replace(".aspx", "") + "_" + account),
-            login.Element("Version"),
-            login.Element("Notice"),
-            login.Elements("GameServer").Select(s => new XElement(s.Name, s.Attributes().Where(a => a.Name != "ClientVersion"))));
+            m_login.Element("Version"),
+            m_login.Element("Notice"),
+            m_login.Elements("GameServer").Select(s => new XElement(s.Name, s.Attributes().Where(a => a.Name != "ClientVersion"))));
     }
 
     string EnterGame(XElement gameServer, Dictionary<string, string> query)
