@@ -23,7 +23,7 @@ public class FentevanCallbackMessage : MonoBehaviour
         switch (callbackType)
         {
             case FentevanConstants.CALLBACKTYPE_InitSDK:
-                OnInitResult(code, (string)jsonOrder);
+                OnInitResult(code, jsonObj["data"].ToString());
                 break;
             case FentevanConstants.CALLBACKTYPE_Login:
                 OnLoginResult(code, jsonOrder);
@@ -32,7 +32,7 @@ public class FentevanCallbackMessage : MonoBehaviour
                 OnPayCallback(code, jsonOrder);
                 break;
             case FentevanConstants.CALLBACKTYPE_ChangeAccount:
-                OnChangeAccountCallback(code, (string)jsonOrder);
+                OnChangeAccountCallback(code, jsonObj["data"].ToString());
                 break;
         }
     }

@@ -56,12 +56,12 @@ public static class LMathHepler
     public static Matrix4x4 CreateRotationX(float radians)
     {
         // Starts from identity, so only the four elements written below differ from it; for
-        // radians = PI/2 they become m12 about 0, m13 = 1, m22 = -1, m23 about 0.
+        // radians = PI/2 they become m11 about 0, m12 = 1, m21 = -1, m22 about 0.
         Matrix4x4 trans = Matrix4x4.identity;
-        trans.m12 = (float)Math.Cos(radians);
-        trans.m13 = (float)Math.Sin(radians);
-        trans.m22 = -trans.m13;
-        trans.m23 = trans.m12;
+        trans.m11 = (float)Math.Cos(radians);
+        trans.m12 = (float)Math.Sin(radians);
+        trans.m21 = -trans.m12;
+        trans.m22 = trans.m11;
         return trans;
     }
 
@@ -109,26 +109,26 @@ public static class LMathHepler
     /// <returns>Matrix4x4</returns>
     public static Matrix4x4 Multiply(Matrix4x4 matrix1, Matrix4x4 matrix2)
     {
-        // Builds a new matrix from sums of four products per element; both operands are structs
+        // Each element is a row of matrix1 times a column of matrix2; both operands are structs
         // passed by value, so neither caller's matrix is changed.
         return new Matrix4x4
         {
             m00 = matrix1.m00 * matrix2.m00 + matrix1.m01 * matrix2.m10 + matrix1.m02 * matrix2.m20 + matrix1.m03 * matrix2.m30,
-            m01 = matrix1.m00 * matrix2.m01 + matrix1.m01 * matrix2.m00 + matrix1.m02 * matrix2.m10 + matrix1.m03 * matrix2.m20,
-            m02 = matrix1.m00 * matrix2.m02 + matrix1.m01 * matrix2.m01 + matrix1.m02 * matrix2.m00 + matrix1.m03 * matrix2.m10,
-            m03 = matrix1.m00 * matrix2.m03 + matrix1.m01 * matrix2.m02 + matrix1.m02 * matrix2.m01 + matrix1.m03 * matrix2.m00,
+            m01 = matrix1.m00 * matrix2.m01 + matrix1.m01 * matrix2.m11 + matrix1.m02 * matrix2.m21 + matrix1.m03 * matrix2.m31,
+            m02 = matrix1.m00 * matrix2.m02 + matrix1.m01 * matrix2.m12 + matrix1.m02 * matrix2.m22 + matrix1.m03 * matrix2.m32,
+            m03 = matrix1.m00 * matrix2.m03 + matrix1.m01 * matrix2.m13 + matrix1.m02 * matrix2.m23 + matrix1.m03 * matrix2.m33,
             m10 = matrix1.m10 * matrix2.m00 + matrix1.m11 * matrix2.m10 + matrix1.m12 * matrix2.m20 + matrix1.m13 * matrix2.m30,
-            m11 = matrix1.m10 * matrix2.m01 + matrix1.m11 * matrix2.m00 + matrix1.m12 * matrix2.m10 + matrix1.m13 * matrix2.m20,
-            m12 = matrix1.m10 * matrix2.m02 + matrix1.m11 * matrix2.m01 + matrix1.m12 * matrix2.m00 + matrix1.m13 * matrix2.m10,
-            m13 = matrix1.m10 * matrix2.m03 + matrix1.m11 * matrix2.m02 + matrix1.m12 * matrix2.m01 + matrix1.m13 * matrix2.m00,
+            m11 = matrix1.m10 * matrix2.m01 + matrix1.m11 * matrix2.m11 + matrix1.m12 * matrix2.m21 + matrix1.m13 * matrix2.m31,
+            m12 = matrix1.m10 * matrix2.m02 + matrix1.m11 * matrix2.m12 + matrix1.m12 * matrix2.m22 + matrix1.m13 * matrix2.m32,
+            m13 = matrix1.m10 * matrix2.m03 + matrix1.m11 * matrix2.m13 + matrix1.m12 * matrix2.m23 + matrix1.m13 * matrix2.m33,
             m20 = matrix1.m20 * matrix2.m00 + matrix1.m21 * matrix2.m10 + matrix1.m22 * matrix2.m20 + matrix1.m23 * matrix2.m30,
-            m21 = matrix1.m20 * matrix2.m01 + matrix1.m21 * matrix2.m00 + matrix1.m22 * matrix2.m10 + matrix1.m23 * matrix2.m20,
-            m22 = matrix1.m20 * matrix2.m02 + matrix1.m21 * matrix2.m01 + matrix1.m22 * matrix2.m00 + matrix1.m23 * matrix2.m10,
-            m23 = matrix1.m20 * matrix2.m03 + matrix1.m21 * matrix2.m02 + matrix1.m22 * matrix2.m01 + matrix1.m23 * matrix2.m00,
+            m21 = matrix1.m20 * matrix2.m01 + matrix1.m21 * matrix2.m11 + matrix1.m22 * matrix2.m21 + matrix1.m23 * matrix2.m31,
+            m22 = matrix1.m20 * matrix2.m02 + matrix1.m21 * matrix2.m12 + matrix1.m22 * matrix2.m22 + matrix1.m23 * matrix2.m32,
+            m23 = matrix1.m20 * matrix2.m03 + matrix1.m21 * matrix2.m13 + matrix1.m22 * matrix2.m23 + matrix1.m23 * matrix2.m33,
             m30 = matrix1.m30 * matrix2.m00 + matrix1.m31 * matrix2.m10 + matrix1.m32 * matrix2.m20 + matrix1.m33 * matrix2.m30,
-            m31 = matrix1.m30 * matrix2.m01 + matrix1.m31 * matrix2.m00 + matrix1.m32 * matrix2.m10 + matrix1.m33 * matrix2.m20,
-            m32 = matrix1.m30 * matrix2.m02 + matrix1.m31 * matrix2.m01 + matrix1.m32 * matrix2.m00 + matrix1.m33 * matrix2.m10,
-            m33 = matrix1.m30 * matrix2.m03 + matrix1.m31 * matrix2.m02 + matrix1.m32 * matrix2.m01 + matrix1.m33 * matrix2.m00
+            m31 = matrix1.m30 * matrix2.m01 + matrix1.m31 * matrix2.m11 + matrix1.m32 * matrix2.m21 + matrix1.m33 * matrix2.m31,
+            m32 = matrix1.m30 * matrix2.m02 + matrix1.m31 * matrix2.m12 + matrix1.m32 * matrix2.m22 + matrix1.m33 * matrix2.m32,
+            m33 = matrix1.m30 * matrix2.m03 + matrix1.m31 * matrix2.m13 + matrix1.m32 * matrix2.m23 + matrix1.m33 * matrix2.m33
         };
     }
 

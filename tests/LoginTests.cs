@@ -46,6 +46,11 @@ public class LoginTests
             Assert.True(device.Shows(140, 606, 440, 60));       // the chosen server
             if (channel == "tencent")
                 Assert.Contains("platformType=" + (loginButtonX < 360 ? 1 : 2), device.Output);
+            if (channel == "fentevan")
+            {
+                Assert.Contains("toast: init succeeded", device.Output);
+                Assert.DoesNotContain("InvalidCastException", device.Output);
+            }
 
             device.Host.Run("tap 360 966");
             Assert.True(device.WaitFor(() => !Loader.INS.FrmNotice.IsVisable));

@@ -346,6 +346,13 @@ public class UiKitTests : IClassFixture<ContentFixture>
         var rotation = LMathHepler.Rotate(90, 0, 0, 1);
 
         Assert.Equal((-1f, 1f), (rotation[1], rotation[4]));
+        var left = Matrix4x4.identity;
+        left.m01 = 2; left.m12 = 3; left.m30 = 5;
+        var right = Matrix4x4.identity;
+        right.m10 = 7; right.m21 = 4; right.m03 = 6;
+        Assert.Equal(13, LMathHepler.Multiply(left, right).m11);
+        var aboutX = LMathHepler.CreateRotationX((float)Math.PI / 2);
+        Assert.Equal((0f, 1f, -1f, 0f), (MathF.Round(aboutX.m11, 6), aboutX.m12, aboutX.m21, MathF.Round(aboutX.m22, 6)));
         Assert.Equal(new Vector2(0, 1), LMathHepler.PointRotate(Vector2.zero, new Vector2(1, 0), 90));
         Assert.Equal(270, LMathHepler.CalculateRotateAngle(Vector2.zero, new Vector2(1, 0)), 6);
         Assert.Equal(5, LMathHepler.GetDistance(Vector2.zero, new Vector2(3, 4)));
