@@ -11,15 +11,8 @@ namespace UnityEngine
         static readonly ConcurrentDictionary<string, Func<string, object[], object>> s_classes =
             new ConcurrentDictionary<string, Func<string, object[], object>>();
 
-        readonly Func<string, object[], object> m_java;
-
-        public AndroidJavaClass(string className) : this(Find(className))
+        public AndroidJavaClass(string className) : base(Find(className))
         {
-        }
-
-        AndroidJavaClass(Func<string, object[], object> java) : base(java)
-        {
-            m_java = java;
         }
 
         /// <summary>

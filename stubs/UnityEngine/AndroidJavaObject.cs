@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        readonly Func<string, object[], object> m_java;
+        protected readonly Func<string, object[], object> m_java;
 
         public AndroidJavaObject(Func<string, object[], object> java)
         {
