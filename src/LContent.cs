@@ -73,7 +73,7 @@ public static class LContent
 
         return new ServerInfo
         {
-            ResourceAddress = "http://resources.example/android" + ((SystemInfo.systemMemorySize >= 512) ? "_hd" : String.Empty),
+            ResourceAddress = "https://resources.example/android" + ((SystemInfo.systemMemorySize >= 512) ? "_hd" : String.Empty),
             ChannelId = "qihu",
         };
     }

@@ -31,6 +31,7 @@ public sealed class Device : IDisposable
         m_ownsFolder = persistentPath == null;
         PersistentPath = persistentPath ?? Path.Combine(Path.GetTempPath(), "device-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.Port);
+        Environment.SetEnvironmentVariable("SSL_CERT_FILE", ProxyServer.CertificateFile);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", PersistentPath);
         Environment.SetEnvironmentVariable("SDK_ACCOUNT", account);
         Console.SetOut(TextWriter.Synchronized(m_output));

@@ -44,6 +44,9 @@ public class LoginTests
             Assert.Equal("Welcome back, ann", Welcome());
             Assert.True(device.Shows(520, 50, 120, 56));        // 注销
             Assert.True(device.Shows(140, 606, 440, 60));       // the chosen server
+            // The login request went over TLS, and no toast showed its query.
+            Assert.Matches(@"server: GET https://[^ ]+\.aspx\?[^ ]+ 200", device.Output);
+            Assert.DoesNotMatch(@"toast: [^\n]*\.aspx\?", device.Output);
             if (channel == "tencent")
                 Assert.Contains("platformType=" + (loginButtonX < 360 ? 1 : 2), device.Output);
             if (channel == "fentevan")

@@ -33,6 +33,7 @@ public class StartTests
 
             Assert.Equal(10, Regex.Matches(device.Output, "copy done ").Count);
             Assert.Equal(4, Regex.Matches(device.Output, "write done ").Count);
+            Assert.Contains("server: GET https://resources.example/android_hd/program/AdvGame.dll 200", device.Output);
             Assert.Contains("loader need download count 4", device.Output);
             Assert.Equal(new[] { "正在下载最新的程序包", "正在更新资源 1/4" }, messages.GetRange(0, 2));
             Assert.Contains("正在更新资源 4/4", messages);

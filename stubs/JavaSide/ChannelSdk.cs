@@ -127,7 +127,7 @@ namespace JavaSide
         /// </summary>
         static string FetchAnySdkLogin(string account)
         {
-            var www = new WWW("http://login.example/login/api/AnySdkGame.aspx?uid=" + Uri.EscapeDataString(account));
+            var www = new WWW("https://login.example/login/api/AnySdkGame.aspx?uid=" + Uri.EscapeDataString(account));
             while (!www.isDone)
             {
                 Thread.Sleep(5);

@@ -2,7 +2,9 @@
  * Stand-in for the servers that are not rebuilt: the resource server, the channels' login servers
  * and the game servers, in one program on loopback. It is reached as the HTTP proxy that
  * http_proxy names, so every address the code names lands here, and it answers by path whatever
- * the host:
+ * the host and whether it is asked over http or, through CONNECT, over https. For https it shows a
+ * certificate for the host, issued by a certificate authority of its own that it makes on its first
+ * start and keeps beside the program (CertificateFile, which clients trust through SSL_CERT_FILE):
  * - a login page (LJLogin.aspx, UCGame.aspx, ...) replies in the form GameServerStatus reads: an
  *   Error for a missing or empty account, or for a LeTV sign that is not md5(uid + secret);
  *   otherwise the account as NickName, a fresh LoginTakon that it remembers, and the Version,
@@ -17,8 +19,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -46,6 +50,14 @@ public class ProxyServer
     /// </summary>
     const string LeTVSecret = "YOUR_SIGN_SECRET";
 
+    /// <summary>
+    /// The certificate authority's certificate, which clients are to trust, and its key.
+    /// </summary>
+    public static readonly string CertificateFile = Path.Combine(AppContext.BaseDirectory, "ca.crt");
+    static readonly string s_keyFile = Path.Combine(AppContext.BaseDirectory, "ca.key");
+    static X509Certificate2 s_authority;
+    static readonly Dictionary<string, X509Certificate2> s_certificates = new Dictionary<string, X509Certificate2>();
+
     readonly TcpListener m_listener;
     readonly string m_dataFolder;
     readonly XElement m_login;
@@ -62,6 +74,8 @@ public class ProxyServer
 
     public void Start()
     {
+        lock (s_certificates)
+            s_authority = s_authority ?? Authority();
         m_listener.Start();
         Task.Run(async () =>
         {
@@ -81,15 +95,27 @@ public class ProxyServer
     void Serve(TcpClient client)
     {
         using (client)
-        using (var stream = client.GetStream())
         {
+            Stream stream = client.GetStream();
             var head = ReadHead(stream);
             var lines = head.Split("\r\n");
             var target = lines[0].Split(' ')[1];
+            var scheme = "http://";
+            if (lines[0].StartsWith("CONNECT "))
+            {
+                var established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection Established\r\n\r\n");
+                stream.Write(established, 0, established.Length);
+                var tls = new SslStream(stream);
+                tls.AuthenticateAsServer(CertificateFor(target.Substring(0, target.LastIndexOf(':'))));
+                stream = tls;
+                lines = ReadHead(stream).Split("\r\n");
+                target = lines[0].Split(' ')[1];
+                scheme = "https://";
+            }
             if (target.StartsWith("/"))
             {
                 var host = lines.First(l => l.StartsWith("Host:", StringComparison.OrdinalIgnoreCase)).Substring(5).Trim();
-                target = "http://" + host + target;
+                target = scheme + host + target;
             }
             var uri = new Uri(target);
 
@@ -116,6 +142,51 @@ public class ProxyServer
             var headerBytes = Encoding.ASCII.GetBytes(header);
             stream.Write(headerBytes, 0, headerBytes.Length);
             stream.Write(body, 0, body.Length);
+            stream.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The certificate authority kept beside the program; made and kept there when it is missing.
+    /// </summary>
+    static X509Certificate2 Authority()
+    {
+        if (File.Exists(CertificateFile) && File.Exists(s_keyFile))
+            return X509Certificate2.CreateFromPemFile(CertificateFile, s_keyFile);
+        var key = RSA.Create(2048);
+        var request = new CertificateRequest("CN=Server stand-in authority", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+        var authority = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(10));
+        File.WriteAllText(s_keyFile, key.ExportPkcs8PrivateKeyPem());
+        File.WriteAllText(CertificateFile, authority.ExportCertificatePem());
+        return authority;
+    }
+
+    /// <summary>
+    /// A certificate that names the host (a DNS name or an IP address), issued by the authority.
+    /// </summary>
+    static X509Certificate2 CertificateFor(string host)
+    {
+        lock (s_certificates)
+        {
+            X509Certificate2 certificate;
+            if (!s_certificates.TryGetValue(host, out certificate))
+            {
+                var key = RSA.Create(2048);
+                var request = new CertificateRequest("CN=" + host, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                var names = new SubjectAlternativeNameBuilder();
+                IPAddress address;
+                if (IPAddress.TryParse(host, out address))
+                    names.AddIpAddress(address);
+                else
+                    names.AddDnsName(host);
+                request.CertificateExtensions.Add(names.Build());
+                var serial = Guid.NewGuid().ToByteArray();
+                serial[0] &= 0x7f;
+                certificate = request.Create(s_authority, DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1), serial).CopyWithPrivateKey(key);
+                s_certificates[host] = certificate;
+            }
+            return certificate;
         }
     }
 

@@ -1,10 +1,14 @@
 // Stand-in for Unity's WWW (the engine is not rebuilt) that makes real transfers: file:// reads
-// the file; http:// goes through the HTTP proxy that the http_proxy setting names, and with none
-// set it fails without connecting to the named host.
+// the file; http:// and https:// go through the HTTP proxy that the http_proxy setting names, and
+// with none set they fail without connecting to the named host. An https server's certificate must
+// chain to the system's roots or to a certificate in the file that SSL_CERT_FILE names, and name
+// the host.
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -52,7 +56,7 @@ namespace UnityEngine
                     var proxy = Environment.GetEnvironmentVariable("http_proxy");
                     if (string.IsNullOrEmpty(proxy))
                         throw new InvalidOperationException("http_proxy is not set; no connection is made to " + url);
-                    using (var handler = new HttpClientHandler { Proxy = new WebProxy(proxy), UseProxy = true })
+                    using (var handler = new HttpClientHandler { Proxy = new WebProxy(proxy), UseProxy = true, ServerCertificateCustomValidationCallback = Trusted })
                     using (var client = new HttpClient(handler))
                     using (var response = client.GetAsync(url).Result)
                     {
@@ -69,6 +73,22 @@ namespace UnityEngine
                 m_error = ex.GetBaseException().Message;
             }
             m_isDone = true;
+        }
+
+        static bool Trusted(HttpRequestMessage request, X509Certificate2 certificate, X509Chain chain, SslPolicyErrors errors)
+        {
+            var file = Environment.GetEnvironmentVariable("SSL_CERT_FILE");
+            if (errors == SslPolicyErrors.None)
+                return true;
+            if (errors != SslPolicyErrors.RemoteCertificateChainErrors || string.IsNullOrEmpty(file) || !File.Exists(file))
+                return false;
+            using (var custom = new X509Chain())
+            {
+                custom.ChainPolicy.TrustMode = X509ChainTrustMode.CustomRootTrust;
+                custom.ChainPolicy.CustomTrustStore.ImportFromPemFile(file);
+                custom.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+                return custom.Build(certificate);
+            }
         }
 
         public void Dispose()

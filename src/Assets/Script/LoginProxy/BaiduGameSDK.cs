@@ -34,7 +34,7 @@ namespace Assets.Script.LoginProxy
         private void webLogin(string account)
         {
             string deviceId = SystemInfo.deviceUniqueIdentifier;
-            string loginCheck = string.Format("http://login.example/login/api/BaiduGame.aspx?uid={0}&phoneid={1}", account, deviceId);
+            string loginCheck = string.Format("https://login.example/login/api/BaiduGame.aspx?uid={0}&phoneid={1}", account, deviceId);
             LDownloadTask progDownloadTask = null;
             Loader.Invoke(k =>
             {

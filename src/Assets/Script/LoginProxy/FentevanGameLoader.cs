@@ -37,13 +37,13 @@ namespace Assets.Script.LoginProxy
         {
 
             string deviceId = SystemInfo.deviceUniqueIdentifier;
-            string loginCheck = string.Format("http://login.example/login/api/FenteVan.aspx?uid={0}&accessToken={1}&phoneid={2}&phonePlatformTypes={3}", uid, accessToken, deviceId,"android");
+            string loginCheck = string.Format("https://login.example/login/api/FenteVan.aspx?uid={0}&accessToken={1}&phoneid={2}&phonePlatformTypes={3}", uid, accessToken, deviceId,"android");
             LDownloadTask progDownloadTask = null;
             Loader.Invoke((k) =>
             {
                 if (progDownloadTask == null)
                 {
-                    Loader.ShowAndroidToast("服务访问地址 " + loginCheck);
+                    Loader.ShowAndroidToast("服务访问地址 " + loginCheck.Split('?')[0]);
                     progDownloadTask = new LDownloadTask(loginCheck, 0);
                 }
 

@@ -62,7 +62,7 @@ namespace Assets.Script.LoginProxy
         {
             var json = JsonMapper.ToObject(msg);
             string deviceId = SystemInfo.deviceUniqueIdentifier;
-            string loginCheck = "http://203.0.113.10:8080/Api/LJLogin.aspx?" + GetParam(json, "username", "uid", "channelid", "productcode", "token", "channeluid", "customparams", "channellabel");
+            string loginCheck = "https://203.0.113.10:8080/Api/LJLogin.aspx?" + GetParam(json, "username", "uid", "channelid", "productcode", "token", "channeluid", "customparams", "channellabel");
             loginCheck += "&phoneid=" + deviceId;
             LDownloadTask progDownloadTask = null;
             Loader.Invoke(k =>

@@ -46,7 +46,7 @@ namespace Assets.Script.LoginProxy
         {
             string temp = Encrypt_MD5_UTF8(uid + secret);
             string deviceId = SystemInfo.deviceUniqueIdentifier;
-            string loginCheck = string.Format("http://192.168.2.98/LoginWeb/Api/LeTVGame.aspx?phoneid={0}&uid={1}&sign={2}", deviceId, uid, temp);
+            string loginCheck = string.Format("https://192.168.2.98/LoginWeb/Api/LeTVGame.aspx?phoneid={0}&uid={1}&sign={2}", deviceId, uid, temp);
             LDownloadTask progDownloadTask = null;
             Loader.Invoke(k =>
             {

@@ -30,13 +30,13 @@ namespace Assets.Script.LoginProxy
         public void webLogin(string authCode)
         {
             string deviceId = SystemInfo.deviceUniqueIdentifier;
-            string loginCheck = string.Format("http://test.login.example/login/api/LovePlayGame.aspx?phoneid={0}&authCode={1}", deviceId, authCode);
+            string loginCheck = string.Format("https://test.login.example/login/api/LovePlayGame.aspx?phoneid={0}&authCode={1}", deviceId, authCode);
             LDownloadTask progDownloadTask = null;
             Loader.Invoke((k) =>
             {
                 if (progDownloadTask == null)
                 {
-                    Loader.ShowAndroidToast("服务访问地址 " + loginCheck);
+                    Loader.ShowAndroidToast("服务访问地址 " + loginCheck.Split('?')[0]);
                     progDownloadTask = new LDownloadTask(loginCheck, 0);
                 }
 

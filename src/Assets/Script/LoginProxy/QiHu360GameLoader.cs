@@ -43,13 +43,13 @@ namespace Assets.Script.LoginProxy
         {
 
             string deviceId = SystemInfo.deviceUniqueIdentifier;
-            string loginCheck = string.Format("http://login.example/login/api/QiHu360Game.aspx?accessToken={0}&phoneid={1}", accessToken, deviceId);
+            string loginCheck = string.Format("https://login.example/login/api/QiHu360Game.aspx?accessToken={0}&phoneid={1}", accessToken, deviceId);
             LDownloadTask progDownloadTask = null;
             Loader.Invoke((k) =>
             {
                 if (progDownloadTask == null)
                 {
-                    Loader.ShowAndroidToast("服务访问地址 " + loginCheck);
+                    Loader.ShowAndroidToast("服务访问地址 " + loginCheck.Split('?')[0]);
                     progDownloadTask = new LDownloadTask(loginCheck, 0);
                 }
 

@@ -28,13 +28,13 @@ namespace Assets.Script.LoginProxy
         public void webLogin(string openid, string openkey, string userip, string platformType ,string mid)
         {
             string deviceId = SystemInfo.deviceUniqueIdentifier;
-            string loginCheck = string.Format("http://login.example/login/api/TencentGame.aspx?openid={0}&openkey={1}&userip={2}&platformType={3}&mid={4}", openid, openkey, userip, platformType, mid);
+            string loginCheck = string.Format("https://login.example/login/api/TencentGame.aspx?openid={0}&openkey={1}&userip={2}&platformType={3}&mid={4}", openid, openkey, userip, platformType, mid);
             LDownloadTask progDownloadTask = null;
             Loader.Invoke((k) =>
             {
                 if (progDownloadTask == null)
                 {
-                    Loader.ShowAndroidToast("服务访问地址 " + loginCheck);
+                    Loader.ShowAndroidToast("服务访问地址 " + loginCheck.Split('?')[0]);
                     progDownloadTask = new LDownloadTask(loginCheck, 0);
                 }
 

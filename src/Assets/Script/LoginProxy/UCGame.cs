@@ -51,13 +51,13 @@ internal class UCGame : MonoBehaviour, ILoginProxy
     private void webLogin(string account)
     {
         string deviceId = SystemInfo.deviceUniqueIdentifier;
-        string loginCheck = string.Format("http://login.game.example/login/api/UCGame.aspx?uid={0}&phoneid={1}", account, deviceId);
+        string loginCheck = string.Format("https://login.game.example/login/api/UCGame.aspx?uid={0}&phoneid={1}", account, deviceId);
         LDownloadTask progDownloadTask = null;
         Loader.Invoke((k) =>
         {
             if (progDownloadTask == null)
             {
-                Loader.ShowAndroidToast("服务器访问地址 " + loginCheck);
+                Loader.ShowAndroidToast("服务器访问地址 " + loginCheck.Split('?')[0]);
                 progDownloadTask = new LDownloadTask(loginCheck, 0);
             }
             if (progDownloadTask.IsDone)
