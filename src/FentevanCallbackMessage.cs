@@ -78,7 +78,7 @@ public class FentevanCallbackMessage : MonoBehaviour
         byte[] byStr = System.Text.Encoding.UTF8.GetBytes(str);
         for (int i = 0; i < byStr.Length; i++)
         {
-            sb.Append(@"%" + Convert.ToString(byStr[i], 16));
+            sb.Append(@"%" + byStr[i].ToString("x2"));
         }
 
         return (sb.ToString());

@@ -307,6 +307,8 @@ class LFrmLogin : LFrmBase
 
     void btnEnterGame_CLick(object sender, EventArgs e)
     {
+        if (selectServer == null)
+            return;
         Loader.INS.FrmLoading.IsVisable = true;
         Loader.Invoke((timer) =>
         {
@@ -457,7 +459,8 @@ class LFrmLogin : LFrmBase
 
     void UpdateLogin(int milliseconds)
     {
-        btnSelectGameServerArea.Update(milliseconds);
+        if (this.Status == LoginFofrmStatus.WaitEnterGame && selectServer != null)
+            btnSelectGameServerArea.Update(milliseconds);
         if (isSelectServer)
         {
 

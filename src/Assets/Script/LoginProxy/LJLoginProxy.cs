@@ -124,7 +124,7 @@ namespace Assets.Script.LoginProxy
             StringBuilder sb = new StringBuilder();
             foreach(string name in names)
             {
-                sb.AppendFormat("{0}={1}&", name, json[name]);
+                sb.AppendFormat("{0}={1}&", name, Uri.EscapeDataString(Convert.ToString(json[name])));
             }
             if (sb.Length > 0)
                 sb.Remove(sb.Length - 1, 1);

@@ -30,7 +30,7 @@ namespace Assets.Script.LoginProxy
         public void webLogin(string authCode)
         {
             string deviceId = SystemInfo.deviceUniqueIdentifier;
-            string loginCheck = string.Format("https://test.login.example/login/api/LovePlayGame.aspx?phoneid={0}&authCode={1}", deviceId, authCode);
+            string loginCheck = string.Format("https://test.login.example/login/api/LovePlayGame.aspx?phoneid={0}&authCode={1}", deviceId, Uri.EscapeDataString(authCode));
             LDownloadTask progDownloadTask = null;
             Loader.Invoke((k) =>
             {
