@@ -482,7 +482,7 @@ public static class LContent
                                         {
                                             if (callback != null)
                                                 callback(false, String.Empty, String.Empty);
-                                            error(String.Format("网络问题", progDownloadTask.ErrorMessage));
+                                            error(String.Format("网络问题 {0}", progDownloadTask.ErrorMessage));
                                             return true;
                                         }
                                     }
@@ -557,8 +557,8 @@ public static class LContent
                                         if (error != null)
                                         {
                                             error(String.Format("网络问题 {0}", progDownloadTask.ErrorMessage));
-                                            return true;
                                         }
+                                        return true;
                                     }
 
                                     string dllPath = LOCAL_RESOURCE_PATH + "bin/" + dll;
@@ -581,7 +581,7 @@ public static class LContent
 								if(update != null) 
 								{
 									float progres = 1.0f * progDllIndex / m_assemblies.Length 
-										+ (1.0f / m_assemblies.Length) * task.WWW.bytesDownloaded / task.WWW.size;
+										+ (1.0f / m_assemblies.Length) * (progDownloadTask == null ? 0 : progDownloadTask.WWW.progress);
 		                            update(progres, "正在下载最新的程序包");
 								}
                                 return progDllIndex == m_assemblies.Length;
@@ -682,25 +682,32 @@ public static class LContent
 				string dir = Path.GetDirectoryName(path);
 				if (!Directory.Exists(dir))
 					Directory.CreateDirectory(dir);
-                byte[] data = task.Bytes;
-                string ext = Path.GetExtension(link.Inculde);
-                if (ext == ".pvr" || ext == ".apvr")
-                {
-                    MemoryStream cstream = new MemoryStream(data);
-                    using (var cbr = new BinaryReader(cstream))
+				if (String.IsNullOrEmpty(task.ErrorMessage))
+				{
+                    byte[] data = task.Bytes;
+                    string ext = Path.GetExtension(link.Inculde);
+                    if (ext == ".pvr" || ext == ".apvr")
                     {
-                        using (var buffer = new MemoryStream())
+                        MemoryStream cstream = new MemoryStream(data);
+                        using (var cbr = new BinaryReader(cstream))
                         {
-                            new LL11().Decompress(cstream, cstream.Length, buffer);
-                            buffer.Seek(0, SeekOrigin.Begin);
-                            data = new byte[buffer.Length];
-                            buffer.Read(data, 0, data.Length);
+                            using (var buffer = new MemoryStream())
+                            {
+                                new LL11().Decompress(cstream, cstream.Length, buffer);
+                                buffer.Seek(0, SeekOrigin.Begin);
+                                data = new byte[buffer.Length];
+                                buffer.Read(data, 0, data.Length);
+                            }
                         }
                     }
-                }
-				WriteAllBytes(path, data);
-				ContentList.Links[link.Inculde] = link;
-				ContentList.Save(LOCAL_CONTENTLIST_PATH);
+					WriteAllBytes(path, data);
+					ContentList.Links[link.Inculde] = link;
+					ContentList.Save(LOCAL_CONTENTLIST_PATH);
+				}
+				else
+				{
+					Debug.LogError(String.Format("down {0} fail. {1}", task.WWW.url, task.ErrorMessage));
+				}
 				task.Dispose();
 				if (pc != null) pc(index + 1, links.Length, task.LoadedBytes, task.TotalBytes);
 				index++;
@@ -724,8 +731,8 @@ public static class LContent
             ContentList = LContentList.CreateEmpty();
         }
 
-        using (LDownloadTask downloadTask
-            = new LDownloadTask(SERVER_CONTENTLIST_PATH, CONTENTLIST_DOWNLOAD_TIMEROUT))
+        LDownloadTask downloadTask
+            = new LDownloadTask(SERVER_CONTENTLIST_PATH, CONTENTLIST_DOWNLOAD_TIMEROUT);
         {
             Loader.Invoke(m =>
             {
@@ -775,6 +782,7 @@ public static class LContent
 
 						callback(needDownloadLinks);
                     }
+                    downloadTask.Dispose();
                 }
                 return downloadTask.IsDone;
             });
@@ -912,6 +920,7 @@ public static class LContent
         catch (Exception ex)
         {
             Debug.LogError("image config: " + S_inculde + " |___| " + ex.ToString());
+            throw;
         }
     }
 

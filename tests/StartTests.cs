@@ -70,19 +70,29 @@ public class StartTests
         }
     }
 
-    [Fact]
-    public void AMissingProgramFileGivesTheToastAndTheNetworkPrompt()
+    /// <summary>
+    /// A server stand-in of its own, serving a copy of the data folder that lacks the file given.
+    /// </summary>
+    static ProxyServer ServerWithout(string missing, out string data)
     {
-        var data = Path.Combine(Path.GetTempPath(), "data-" + System.Guid.NewGuid().ToString("N"));
+        data = Path.Combine(Path.GetTempPath(), "data-" + System.Guid.NewGuid().ToString("N"));
         foreach (var file in Directory.GetFiles(Device.DataFolder, "*", SearchOption.AllDirectories))
         {
             var copy = Path.Combine(data, Path.GetRelativePath(Device.DataFolder, file));
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Copy(file, copy);
         }
-        File.Delete(Path.Combine(data, "android_hd/program/Adventure.Client.dll"));
+        File.Delete(Path.Combine(data, missing));
         var server = new ProxyServer(0, data);
         server.Start();
+        return server;
+    }
+
+    [Fact]
+    public void AMissingProgramFileGivesTheToastAndTheNetworkPrompt()
+    {
+        string data;
+        var server = ServerWithout("android_hd/program/Adventure.Client.dll", out data);
 
         using (var device = new Device("baidu", server: server))
         {
@@ -90,6 +100,27 @@ public class StartTests
             // The floating prompt: its backdrop and its tip image.
             Assert.True(device.WaitToShow(0, 552, 720, 12));
             Assert.False(device.LoginButtonShown);
+        }
+        server.Stop();
+        Directory.Delete(data, true);
+    }
+
+    [Fact]
+    public void AContentFileThatFailsToDownloadIsNeitherWrittenNorRecorded()
+    {
+        string data;
+        var server = ServerWithout("android_hd/resources/data/gamedata.txt", out data);
+
+        using (var device = new Device("baidu", server: server))
+        {
+            ReachLoginButton(device);
+
+            var local = Path.Combine(device.PersistentPath, "dalvatra/ADV_TEST/");
+            Assert.False(File.Exists(local + "resources/data/gamedata.txt"));
+            var contentList = File.ReadAllText(local + "contentlist.txt");
+            Assert.DoesNotContain("gamedata.txt", contentList);
+            Assert.Contains("resources/images/icon/texture_0.pvr", contentList);
+            Assert.Contains("down https://resources.example/android_hd/resources/data/gamedata.txt fail. 404 Not Found", device.Output);
         }
         server.Stop();
         Directory.Delete(data, true);

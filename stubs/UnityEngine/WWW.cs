@@ -43,6 +43,11 @@ namespace UnityEngine
 
         public int bytesDownloaded { get { return bytes.Length; } }
 
+        /// <summary>
+        /// 0 until the transfer ends, then 1: the stand-in does not stream.
+        /// </summary>
+        public float progress { get { return m_isDone ? 1 : 0; } }
+
         void Fetch()
         {
             try
