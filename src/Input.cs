@@ -247,7 +247,7 @@ public struct LKeyboardState
         }
         catch (Exception e)
         {
-            Debug.LogError(string.Format("{0} : {1}", e.Message, string.Format("index {0}, count {1}", index, m_keyStates.Length)));
+            Debug.LogError(string.Format("{0} : {1}", e.Message, string.Format("index {0}, count {1}", index, m_keyStates == null ? 0 : m_keyStates.Length)));
             return false;
         }
     }

@@ -198,7 +198,7 @@ public class LButton :LComponentBase
 				if (FontColor.a!=0)
 				{
 					g.Text( Text, Bounds.x + ( Bounds.width - m_textSize.x ) / 2f,
-						Bounds.y + ( Bounds.height - m_textSize.y ) / 2f);
+						Bounds.y + ( Bounds.height - m_textSize.y ) / 2f, FontColor);
 				}				
 			}
 	}

@@ -206,7 +206,7 @@ public class LButtonZoom : LButton
 				if( Bounds.Contains( new Vector2( mx, my ) ) == true )
 				{
 					LInput.handleObject		= this;
-					if (m_mode!=1 && m_isPressed == true)
+					if (!AllInClicked && m_mode!=1 && m_isPressed == true)
 					{
 						m_timeLeft = UpAnimationTime;
 						m_mode=1;

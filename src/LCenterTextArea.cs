@@ -30,7 +30,7 @@ internal class LCenterTextArea : LComponentBase
         if (background != null)
             g.Draw(background, x + bgX, y + bgY, LayerDepth);
 
-        g.CenterText(m_text, x, y, FontColor, null, 0, FontScale, 110);
+        g.CenterText(m_text, x, y, FontColor, null, 0, FontScale, LayerDepth);
     }
 
     public void SetBackgound(LImage image, int x = 0, int y = 0)

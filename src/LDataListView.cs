@@ -185,7 +185,7 @@ public class LDataListView : LComponentBase
                     }
                     if (MOVE_FIXED_X != 0)
                     {
-                        int vv = m_depthX + m_willScrollX;
+                        int vv = m_depthX - m_willScrollX;
                         vv = (vv / MOVE_FIXED_X + ((Math.Abs(vv % MOVE_FIXED_X) > MOVE_FIXED_X / 2) ? 1 : 0)) * MOVE_FIXED_X;
                         m_willScrollX = m_depthX - vv;
                     }
@@ -199,7 +199,7 @@ public class LDataListView : LComponentBase
                     }
                     if (MOVE_FIXED_Y != 0)
                     {
-                        int vv = m_depthY + m_willScrollY;
+                        int vv = m_depthY - m_willScrollY;
                         vv = (vv / MOVE_FIXED_Y + ((vv % MOVE_FIXED_Y > MOVE_FIXED_Y / 2) ? 1 : 0)) * MOVE_FIXED_Y;
                         m_willScrollY = m_depthY - vv;
                     }
@@ -291,6 +291,7 @@ public class LDataListView : LComponentBase
 
     public void SetIndexDock(int index)
     {
+        m_dataLength = GetDataLength == null ? 0 : GetDataLength();
         m_maxColumn = ColumnShowCount;
         m_startIndex = index;
         int mx2 = index % m_maxColumn;

@@ -158,6 +158,10 @@ public class LGraphics
 	/// </summary>
 	public void Release()
 	{
+		foreach (var mesh in m_meshPool.GetAll())
+			UnityEngine.Object.Destroy(mesh);
+		UnityEngine.Object.Destroy(Mesh);
+		UnityEngine.Object.Destroy(Material);
 
 		m_steps = null;
 		m_flushSteps = null;
@@ -235,7 +239,7 @@ public class LGraphics
 			}
 			else
 			{
-				DPI_FIXED = MIN_DPI - (DPI - MIN_DPI);
+				DPI_FIXED = Math.Max(MAX_DPI, MIN_DPI - (DPI - MIN_DPI));
 			}
 
 			Loader.LOGIC_HEIGHT = (Loader.LOGIC_WIDTH / 1280) * 1280 / ((float)m_viewportWidth / (float)m_viewprotHeight) / DPI_FIXED;
@@ -631,7 +635,8 @@ public class LGraphics
 		for (int i = 0; i < text.Length; i++)
 		{
 			char c = text[i];
-			LImage image = imgs[c];
+			LImage image;
+			imgs.TryGetValue(c, out image);
 			if (image == null)
 			{
 				left = left + 10;
@@ -680,9 +685,9 @@ public class LGraphics
 			if (y < m_lastClipRect.y)
 				y = (int)m_lastClipRect.y;
 			if (x + width > m_lastClipRect.xMax)
-				width = (int)m_lastClipRect.width;
+				width = (int)(m_lastClipRect.xMax - x);
 			if (y + height > m_lastClipRect.yMax)
-				height = (int)m_lastClipRect.height;
+				height = (int)(m_lastClipRect.yMax - y);
 			m_clipRect = new Rect(x, y, width, height);
 		}
 		else

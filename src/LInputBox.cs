@@ -130,7 +130,7 @@ public class LInputBox : LComponentBase
         }
         if (m_isAttached)
         {
-            if (!TouchScreenKeyboard.visible)
+            if (!TouchScreenKeyboard.visible || catchInputBox != this)
             {
                 keyboard = TouchScreenKeyboard.Open(Text, TouchScreenKeyboardType.Default, false, false, IsPassword);
             }

@@ -239,13 +239,14 @@ public static class LMathHepler
         if (overlapping2.x > 0 || overlapping2.y > 0)
             return new Rect();
 
-        // Equal differences arise, for example, when a and b are both (0,0,10,10): both are
-        // (-10,-10), giving Rect(0, 0, 10, 10).
+        // Equal differences arise when a and b share a centre, for example a = (0,0,10,10) and
+        // b = (2,2,6,6): both are (-8,-8), and the overlap is the smaller one, Rect(2, 2, 6, 6).
         if (overlapping1 == overlapping2)
-            return new Rect(0, 0, -overlapping1.x, -overlapping1.y);
+            return new Rect(Math.Max(a.xMin, b.xMin), Math.Max(a.yMin, b.yMin), Math.Min(a.width, b.width), Math.Min(a.height, b.height));
 
         // Example: a = (0,0,10,10) and b = (5,5,10,10) give overlapping1 = (-5,-5) and
-        // overlapping2 = (-15,-15), so the result is Rect(5, 5, 10, 10).
-        return new Rect(-overlapping1.x, -overlapping1.y, -overlapping2.x + overlapping1.x, -overlapping2.y + overlapping1.y);
+        // overlapping2 = (-15,-15); the overlap runs from the larger minimum to the smaller
+        // maximum, Rect(5, 5, 5, 5).
+        return new Rect(Math.Max(a.xMin, b.xMin), Math.Max(a.yMin, b.yMin), Math.Min(a.xMax, b.xMax) - Math.Max(a.xMin, b.xMin), Math.Min(a.yMax, b.yMax) - Math.Max(a.yMin, b.yMin));
     }
 }

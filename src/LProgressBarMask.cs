@@ -68,7 +68,7 @@ public class LProgressBarMask : LComponentBase
                 g.Clip(x + StartLocationX, 0, (int)(v * MaxWidth * Scale.x * g.Scale), (int)(Loader.LOGIC_HEIGHT));
                 break;
             case 2:
-                g.Clip(x + StartLocationX + (int)((1 - v) * MaxWidth), 0, (int)(v * MaxWidth * Scale.x * g.Scale), (int)(Loader.LOGIC_HEIGHT));
+                g.Clip(x + StartLocationX + (int)((1 - v) * MaxWidth * Scale.x * g.Scale), 0, (int)(v * MaxWidth * Scale.x * g.Scale), (int)(Loader.LOGIC_HEIGHT));
                 break;
             case 3:
                 g.Clip(x + StartLocationX, 0, (int)((1 - v) * MaxWidth * Scale.x * g.Scale), (int)(Loader.LOGIC_HEIGHT));

@@ -48,7 +48,7 @@ public class LTextArea : LComponentBase
                 if (IsPassword)
                 {
                     m_passwordStr = string.Empty;
-                    for (int i = 0; i < m_text.Length; i++)
+                    for (int i = 0; i < (m_text ?? string.Empty).Length; i++)
                     {
                         m_passwordStr += "*";
                     }
@@ -79,6 +79,7 @@ public class LTextArea : LComponentBase
             if (m_isPassword != value)
             {
                 m_isPassword = value;
+                m_passwordStr = new string('*', (m_text ?? string.Empty).Length);
                 ComputeTextSize();
             }
         }
@@ -204,7 +205,7 @@ public class LTextArea : LComponentBase
             {
                 var s = LGraphics.MeasureString(text[i].ToString());
                 float w = lineX + s.x * FontScale.x;
-                if (w > maxLineWidth)
+                if (w > maxLineWidth && line.Length > 0)
                 {
                     lines.Add(new MulitLine() { Text = line, Y = offsetY });
                     offsetY += lineHeight * FontScale.y;
@@ -232,7 +233,7 @@ public class LTextArea : LComponentBase
             }
         }
 
-        return new MulitLineData() { Size = new Vector2(maxLineWidth, offsetY + lineHeight), Lines = lines.ToArray() };
+        return new MulitLineData() { Size = new Vector2(maxLineWidth, offsetY), Lines = lines.ToArray() };
     }
 
     public int GetTextHeight()

@@ -111,12 +111,30 @@ public class UiKitTests : IClassFixture<ContentFixture>
             o.Clip(0, 0, 100, 100);
             o.Draw(a, a, 80, 70);
             o.Draw(a, a, 200, 200);
+            // A nested clip that runs past the outer one's right and bottom edges ends at them.
+            o.Clip(60, 60, 100, 100);
+            o.Draw(a, a, 60, 60);
+            o.EndClip();
             o.EndClip();
             o.Draw(a, a, 80, 70);
         });
 
         var quads = Quads(m_graphics, drawn.Single().Value);
-        Assert.Equal(new[] { new Rect(80, 70, 20, 30), new Rect(80, 70, 50, 50) }, quads);
+        Assert.Equal(new[] { new Rect(80, 70, 20, 30), new Rect(60, 60, 40, 40), new Rect(80, 70, 50, 50) }, quads);
+    }
+
+    [Fact]
+    public void GraphicsKeepsAPositiveScaleOnAWideScreen()
+    {
+        Screen.width = 1400;
+        Screen.height = 700;
+        m_graphics.Begin();
+
+        Assert.InRange(LGraphics.DPI_FIXED, LGraphics.MAX_DPI, 1);
+        Assert.True(m_graphics.MVP.m00 > 0 && float.IsFinite(Loader.LOGIC_HEIGHT) && Loader.LOGIC_HEIGHT > 0);
+        Screen.width = 720;
+        Screen.height = 1280;
+        m_graphics.Begin();
     }
 
     [Fact]
@@ -204,11 +222,12 @@ public class UiKitTests : IClassFixture<ContentFixture>
             g.Draw(Logoff, 10, 20);
             g.Text("a中b", 100, 200);
             g.Draw(Logoff, 300, 300, rotation: 90);
+            g.ImageText("a?", 400, 400, new Dictionary<char, LImage> { { 'a', Logoff } });
         };
 
         var quads = Frame(form);
 
-        Assert.Equal(new[] { new Rect(10, 20, 120, 56), new Rect(100, 200, 12, 24), new Rect(123, 200, 12, 24), new Rect(244, 300, 56, 120) },
+        Assert.Equal(new[] { new Rect(10, 20, 120, 56), new Rect(100, 200, 12, 24), new Rect(123, 200, 12, 24), new Rect(244, 300, 56, 120), new Rect(400, 400, 120, 56) },
             quads.OrderBy(q => q.x));
         Assert.Equal(new Vector2(36, 24), LGraphics.MeasureString("a中b"));
     }
@@ -259,13 +278,21 @@ public class UiKitTests : IClassFixture<ContentFixture>
         var form = Form();
         var wrapped = new LTextArea(form) { AutoWidth = false, Width = 30, AllowMultiLine = true, Text = "abcd" };
         var clipped = new LTextArea(form) { AutoWidth = false, Width = 30, Text = "abcd", Y = 100 };
-        form.Components.Add(wrapped);
-        form.Components.Add(clipped);
+        var password = new LTextArea(form) { Text = "ab", Y = 200 };
+        password.IsPassword = true;
+        var narrow = new LTextArea(form) { AutoWidth = false, Width = 5, AllowMultiLine = true, Y = 300 };
+        // A character wider than the width takes a line of its own.
+        Assert.True(System.Threading.Tasks.Task.Run(() => narrow.Text = "ab").Wait(5000));
+        form.Components.AddRange(new[] { wrapped, clipped, password, narrow });
 
         var quads = Frame(form);
 
         Assert.Equal(new[] { new Rect(0, 0, 12, 24), new Rect(13, 0, 12, 24), new Rect(0, 28, 12, 24), new Rect(13, 28, 12, 24) }, quads.Take(4));
         Assert.Equal(new float[] { 0, 13, 26, 39 }, quads.Skip(4).Where(q => q.y == 100).Select(q => q.x));
+        Assert.Equal(new float[] { 0, 13 }, quads.Where(q => q.y == 200).Select(q => q.x));
+        Assert.Equal(new float[] { 300, 328 }, quads.Where(q => q.y >= 300).Select(q => q.y));
+        password.Text = null;
+        Assert.DoesNotContain(Frame(form), q => q.y == 200);
     }
 
     [Fact]
@@ -273,16 +300,50 @@ public class UiKitTests : IClassFixture<ContentFixture>
     {
         var form = Form();
         var box = new LInputBox(form, LContent.LoadImage("ui/login/文字底框.png"), 18) { X = 140, Y = 790, Tips = "name" };
+        var second = new LInputBox(form, LContent.LoadImage("ui/login/文字底框.png"), 18) { X = 140, Y = 900, Tips = "town" };
         form.Components.Add(box);
+        form.Components.Add(second);
         Frame(form);
 
         Tap(form, 300, 800);
         Assert.True(TouchScreenKeyboard.visible);
         TouchScreenKeyboard.current.text = "ann";
         Frame(form);
+        // Tapped while the first box's keyboard is still up, the second box takes the keyboard.
+        Tap(form, 300, 910);
+        TouchScreenKeyboard.current.text = "york";
+        Frame(form);
         TouchScreenKeyboard.visible = false;
 
-        Assert.Equal("ann", box.Text);
+        Assert.Equal(("ann", "york"), (box.Text, second.Text));
+    }
+
+    [Fact]
+    public void ListViewDocksAnIndexAndSnapsADragOnToTheNextStep()
+    {
+        var form = Form();
+        var column = new LDataListView(form) { DataSize = new Vector2(100, 50), DrawSize = new Vector2(100, 200), InputSize = new Vector2(100, 200), GetDataLength = () => 20, MOVE_FIXED_Y = 50 };
+        column.SetIndexDock(4);
+        Assert.Equal(200, column.OffsetY);
+        var row = new LDataListView(form) { Y = 300, DataSize = new Vector2(50, 100), DrawSize = new Vector2(200, 100), InputSize = new Vector2(200, 100), GetDataLength = () => 20, ColumnShowCount = 20,
+            EnableXScroll = true, EnableYScroll = false, MOVE_FIXED_X = 50, OffsetX = 100 };
+        form.Components.Add(column);
+        form.Components.Add(row);
+
+        // 30 up in the column, then 30 left in the row.
+        Frame(form);
+        Frame(form, true, 50, 150);
+        Frame(form, true, 50, 120);
+        Frame(form, false, 50, 120);
+        Frame(form);
+        Frame(form, true, 150, 350);
+        Frame(form, true, 120, 350);
+        Frame(form, false, 120, 350);
+        for (int i = 0; i < 30; i++)
+            Frame(form);
+
+        Assert.InRange(column.OffsetY, 240, 250);
+        Assert.InRange(row.OffsetX, 140, 150);
     }
 
     [Fact]
@@ -356,5 +417,7 @@ public class UiKitTests : IClassFixture<ContentFixture>
         Assert.Equal(new Vector2(0, 1), LMathHepler.PointRotate(Vector2.zero, new Vector2(1, 0), 90));
         Assert.Equal(270, LMathHepler.CalculateRotateAngle(Vector2.zero, new Vector2(1, 0)), 6);
         Assert.Equal(5, LMathHepler.GetDistance(Vector2.zero, new Vector2(3, 4)));
+        Assert.Equal(new Rect(5, 5, 5, 5), LMathHepler.OverlapArea(new Rect(0, 0, 10, 10), new Rect(5, 5, 10, 10)));
+        Assert.Equal(new Rect(2, 2, 6, 6), LMathHepler.OverlapArea(new Rect(0, 0, 10, 10), new Rect(2, 2, 6, 6)));
     }
 }
