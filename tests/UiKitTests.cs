@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Mathf = System.MathF;
 using Xunit;
@@ -273,7 +274,7 @@ public class UiKitTests : IClassFixture<ContentFixture>
     }
 
     [Fact]
-    public void TextAreaWrapsOrClipsToItsWidth()
+    public async Task TextAreaWrapsOrClipsToItsWidth()
     {
         var form = Form();
         var wrapped = new LTextArea(form) { AutoWidth = false, Width = 30, AllowMultiLine = true, Text = "abcd" };
@@ -282,7 +283,8 @@ public class UiKitTests : IClassFixture<ContentFixture>
         password.IsPassword = true;
         var narrow = new LTextArea(form) { AutoWidth = false, Width = 5, AllowMultiLine = true, Y = 300 };
         // A character wider than the width takes a line of its own.
-        Assert.True(System.Threading.Tasks.Task.Run(() => narrow.Text = "ab").Wait(5000));
+        var wrapping = Task.Run(() => narrow.Text = "ab");
+        Assert.Same(wrapping, await Task.WhenAny(wrapping, Task.Delay(5000)));
         form.Components.AddRange(new[] { wrapped, clipped, password, narrow });
 
         var quads = Frame(form);
