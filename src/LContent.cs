@@ -313,7 +313,7 @@ public static class LContent
 							{
 								using (var buffer = new MemoryStream())
 								{
-									new LL11().Decompress(cstream, cstream.Length, buffer);
+									new LZ11().Decompress(cstream, cstream.Length, buffer);
 									buffer.Seek(0, SeekOrigin.Begin);
 									data = new byte[buffer.Length];
 									buffer.Read(data, 0, data.Length);
@@ -693,7 +693,7 @@ public static class LContent
                         {
                             using (var buffer = new MemoryStream())
                             {
-                                new LL11().Decompress(cstream, cstream.Length, buffer);
+                                new LZ11().Decompress(cstream, cstream.Length, buffer);
                                 buffer.Seek(0, SeekOrigin.Begin);
                                 data = new byte[buffer.Length];
                                 buffer.Read(data, 0, data.Length);

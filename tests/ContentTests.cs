@@ -17,21 +17,21 @@ public class ContentTests
     [InlineData("11 2D 01 00 40 78 10 01 B0 00", null)]
     // a size of 0 in 24 bits: the 32-bit size follows
     [InlineData("11 00 00 00 05 00 00 00 00 68 65 6C 6C 6F", "hello")]
-    public void LL11DecompressesEachForm(string hex, string expected)
+    public void LZ11DecompressesEachForm(string hex, string expected)
     {
         var input = new MemoryStream(Convert.FromHexString(hex.Replace(" ", "")));
         var output = new MemoryStream();
 
-        new LL11().Decompress(input, input.Length, output);
+        new LZ11().Decompress(input, input.Length, output);
 
         Assert.Equal(expected ?? new string('x', 301), Encoding.ASCII.GetString(output.ToArray()));
     }
 
     [Fact]
-    public void LL11RefusesOtherData()
+    public void LZ11RefusesOtherData()
     {
         var input = new MemoryStream(new byte[] { 0x10, 1, 0, 0, 0, 0x41 });
-        Assert.Throws<InvalidDataException>(() => new LL11().Decompress(input, input.Length, new MemoryStream()));
+        Assert.Throws<InvalidDataException>(() => new LZ11().Decompress(input, input.Length, new MemoryStream()));
     }
 
     [Fact]

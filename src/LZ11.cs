@@ -10,7 +10,7 @@
  */
 using System.IO;
 
-public class LL11
+public class LZ11
 {
     public void Decompress(Stream input, long inputLength, Stream output)
     {
