@@ -113,22 +113,22 @@ public class LButtonZoom : LButton
 				if (AllInClicked==true)
 				{
 					bool isBig=m_timeLeft>UpAnimationTime;
-					var xafScale=isBig?EnterScaleRate:ClickScaleRate;
-					var xafTimer=isBig?DownAnimationTime:UpAnimationTime;
-					var xafPercent=(float)(m_timeLeft-(isBig?UpAnimationTime:0))/(float)(xafTimer);					
-					m_currentScale+=(xafScale-m_currentScale)*xafPercent;
+					var targetScale=isBig?EnterScaleRate:ClickScaleRate;
+					var animationTime=isBig?DownAnimationTime:UpAnimationTime;
+					var percent=(float)(m_timeLeft-(isBig?UpAnimationTime:0))/(float)(animationTime);					
+					m_currentScale+=(targetScale-m_currentScale)*percent;
 					if (isBig)
 					{
-						if (m_currentScale<xafScale)
+						if (m_currentScale<targetScale)
 						{
-							m_currentScale=xafScale;
+							m_currentScale=targetScale;
 						}
 					}
 					else
 					{
-						if (m_currentScale>xafScale)
+						if (m_currentScale>targetScale)
 						{
-							m_currentScale=xafScale;
+							m_currentScale=targetScale;
 						}
 					}
 				}
@@ -138,24 +138,24 @@ public class LButtonZoom : LButton
 					{
 						m_timeLeft=m_isPressed?1:0;
 					}
-					var xafScale=m_mode==0?EnterScaleRate:ClickScaleRate;
-					var xafTimer=m_mode==0?DownAnimationTime:UpAnimationTime;
-					var xafPercent=(float)m_timeLeft/(float)xafTimer;
+					var targetScale=m_mode==0?EnterScaleRate:ClickScaleRate;
+					var animationTime=m_mode==0?DownAnimationTime:UpAnimationTime;
+					var percent=(float)m_timeLeft/(float)animationTime;
 					
-					m_currentScale += (xafScale - m_currentScale) * xafPercent;
+					m_currentScale += (targetScale - m_currentScale) * percent;
 					
 					if (m_mode==0)
 					{
-						if (m_currentScale<xafScale)
+						if (m_currentScale<targetScale)
 						{
-							m_currentScale=xafScale;
+							m_currentScale=targetScale;
 						}
 					}
 					else
 					{
-						if (m_currentScale>xafScale)
+						if (m_currentScale>targetScale)
 						{
-							m_currentScale=xafScale;
+							m_currentScale=targetScale;
 						}
 					}
 				}

@@ -54,17 +54,17 @@ public class LDataListView : LComponentBase
         }
 
         float speed = m_speedX2 ? ScrollSpeedx2 : ScrollSpeed;
-        int m_oldDepthY = m_depthY;
-        int val = (int)(m_willScrollY / speed);
-        if (val == 0)
+        int oldDepthY = m_depthY;
+        int step = (int)(m_willScrollY / speed);
+        if (step == 0)
         {
             m_willScrollY = 0;
         }
         else
         {
-            m_willScrollY -= val;
+            m_willScrollY -= step;
         }
-        m_depthY -= val;
+        m_depthY -= step;
         if (m_depthY >= m_maxDepthY)
         {
             if (EnableAnimation)
@@ -104,21 +104,21 @@ public class LDataListView : LComponentBase
                 m_depthY = 0;
             }
         }
-        if (m_oldDepthY != m_depthY)
+        if (oldDepthY != m_depthY)
         {
             IsScrolling = true;
         }
-        int m_oldDepthX = m_depthX;
-        val = (int)(m_willScrollX / speed);
-        if (val == 0)
+        int oldDepthX = m_depthX;
+        step = (int)(m_willScrollX / speed);
+        if (step == 0)
         {
             m_willScrollX = 0;
         }
         else
         {
-            m_willScrollX -= val;
+            m_willScrollX -= step;
         }
-        m_depthX -= val;
+        m_depthX -= step;
         if (m_depthX > m_maxDepthX)
         {
             if (EnableAnimation)
@@ -159,7 +159,7 @@ public class LDataListView : LComponentBase
                 m_depthX = 0;
             }
         }
-        if (m_oldDepthX != m_depthX)
+        if (oldDepthX != m_depthX)
         {
             IsScrolling = true;
         }
@@ -185,9 +185,9 @@ public class LDataListView : LComponentBase
                     }
                     if (MOVE_FIXED_X != 0)
                     {
-                        int vv = m_depthX - m_willScrollX;
-                        vv = (vv / MOVE_FIXED_X + ((Math.Abs(vv % MOVE_FIXED_X) > MOVE_FIXED_X / 2) ? 1 : 0)) * MOVE_FIXED_X;
-                        m_willScrollX = m_depthX - vv;
+                        int snapped = m_depthX - m_willScrollX;
+                        snapped = (snapped / MOVE_FIXED_X + ((Math.Abs(snapped % MOVE_FIXED_X) > MOVE_FIXED_X / 2) ? 1 : 0)) * MOVE_FIXED_X;
+                        m_willScrollX = m_depthX - snapped;
                     }
                 }
                 if (EnableYScroll)
@@ -199,9 +199,9 @@ public class LDataListView : LComponentBase
                     }
                     if (MOVE_FIXED_Y != 0)
                     {
-                        int vv = m_depthY - m_willScrollY;
-                        vv = (vv / MOVE_FIXED_Y + ((vv % MOVE_FIXED_Y > MOVE_FIXED_Y / 2) ? 1 : 0)) * MOVE_FIXED_Y;
-                        m_willScrollY = m_depthY - vv;
+                        int snapped = m_depthY - m_willScrollY;
+                        snapped = (snapped / MOVE_FIXED_Y + ((snapped % MOVE_FIXED_Y > MOVE_FIXED_Y / 2) ? 1 : 0)) * MOVE_FIXED_Y;
+                        m_willScrollY = m_depthY - snapped;
                     }
                 }
                 m_firstAddValue = true;
@@ -217,9 +217,9 @@ public class LDataListView : LComponentBase
                     m_willScrollX = 0;
                     m_willScrollY = 0;
                     LInput.handleObject = this;
-                    int mx2 = (int)((mouseX - px + (m_depthX % dataSize.x)) / dataSize.x);
-                    int my2 = (int)((mouseY - py + (m_depthY % dataSize.y)) / dataSize.y);
-                    int id = mx2 + my2 * m_maxColumn + m_startIndex;
+                    int column = (int)((mouseX - px + (m_depthX % dataSize.x)) / dataSize.x);
+                    int row = (int)((mouseY - py + (m_depthY % dataSize.y)) / dataSize.y);
+                    int id = column + row * m_maxColumn + m_startIndex;
                     if (id >= 0 && id < m_dataLength)
                     {
                         m_downX = mouseX;
@@ -240,9 +240,9 @@ public class LDataListView : LComponentBase
                     if (LInput.OldState.MouseState.DownX == mouseX && LInput.OldState.MouseState.DownY == mouseY)
                     {
                         LInput.handleObject = this;
-                        int mx2 = (int)((mouseX - px + (m_depthX % dataSize.x)) / dataSize.x);
-                        int my2 = (int)((mouseY - py + (m_depthY % dataSize.y)) / dataSize.y);
-                        int id = mx2 + my2 * m_maxColumn + m_startIndex;
+                        int column = (int)((mouseX - px + (m_depthX % dataSize.x)) / dataSize.x);
+                        int row = (int)((mouseY - py + (m_depthY % dataSize.y)) / dataSize.y);
+                        int id = column + row * m_maxColumn + m_startIndex;
                         if (id >= 0 && id < m_dataLength)
                         {
                             if (Click != null)
@@ -294,10 +294,10 @@ public class LDataListView : LComponentBase
         m_dataLength = GetDataLength == null ? 0 : GetDataLength();
         m_maxColumn = ColumnShowCount;
         m_startIndex = index;
-        int mx2 = index % m_maxColumn;
-        int my2 = index / m_maxColumn;
-        OffsetX = (int)(mx2 * DataSize.x);
-        OffsetY = (int)(my2 * DataSize.y);
+        int column = index % m_maxColumn;
+        int row = index / m_maxColumn;
+        OffsetX = (int)(column * DataSize.x);
+        OffsetY = (int)(row * DataSize.y);
     }
 
     public Vector2 GetDataLocation(int index)

@@ -619,28 +619,28 @@ class LFrmLogin : LFrmBase
         DrawGameWanrning(g);
     }
 
-    List<LoadingParticle_1> particles1 = new List<LoadingParticle_1>();
-    LoadingParticle_2 p2 = new LoadingParticle_2();
+    List<DotParticle> dots = new List<DotParticle>();
+    CometParticle comets = new CometParticle();
 
     void DrawAnimation(LGraphics g)
     {
-        for (int i = 0; i < particles1.Count; i++)
+        for (int i = 0; i < dots.Count; i++)
         {
-            if (particles1[i].Life <= 0)
+            if (dots[i].Life <= 0)
             {
-                particles1.RemoveAt(i);
+                dots.RemoveAt(i);
                 i--;
             }
         }
-        if (particles1.Count < 20)
-            particles1.Add(new LoadingParticle_1());
+        if (dots.Count < 20)
+            dots.Add(new DotParticle());
 
-        foreach (var item in particles1)
+        foreach (var item in dots)
         {
             item.Draw(g);
         }
 
-        p2.Draw(g);
+        comets.Draw(g);
 
 
 
@@ -708,7 +708,7 @@ class LFrmLogin : LFrmBase
         public abstract void Draw(LGraphics g);
     }
 
-    class LoadingParticle_1 : LoadingParticle
+    class DotParticle : LoadingParticle
     {
         float x;
         float y;
@@ -720,7 +720,7 @@ class LFrmLogin : LFrmBase
         LImage imgNormal = LContent.LoadImage(LContent.PATH_UI + "login/dot_normal.png");
 
         Color color;
-        public LoadingParticle_1()
+        public DotParticle()
         {
             this.Life = UnityEngine.Random.RandomRange(2600, 5200);
             this.YSpeed = UnityEngine.Random.RandomRange(1, 2);
@@ -752,9 +752,9 @@ class LFrmLogin : LFrmBase
         {
             left = !left;
             RandomValue();
-            Loader.Invoke((fps) =>
+            Loader.Invoke((elapsed) =>
             {
-                var t = (float)fps / TurnTime;
+                var t = (float)elapsed / TurnTime;
                 if (t > 1)
                 {
                     if (this.Life >= 0)
@@ -767,24 +767,24 @@ class LFrmLogin : LFrmBase
                 else
                 {
 
-                    int p = 2;
-                    float oValue = 0f;
+                    int phases = 2;
+                    float pulse = 0f;
 
-                    float pValue = (1f / p);
-                    float pGroup = 1f / p;
+                    float peak = (1f / phases);
+                    float phaseLength = 1f / phases;
 
                     float downValue = 0;
                     float upValue = 0;
 
-                    for (int i = 0; i < p; i++)
+                    for (int i = 0; i < phases; i++)
                     {
 
-                        var ppt1 = i * pGroup;
-                        var ppt2 = pGroup;
-                        var ppt3 = ppt1 + ppt2;
+                        var phaseStart = i * phaseLength;
+                        var ppt2 = phaseLength;
+                        var phaseEnd = phaseStart + ppt2;
 
-                        downValue = 1f - ppt3;
-                        upValue = 1f - ppt1;
+                        downValue = 1f - phaseEnd;
+                        upValue = 1f - phaseStart;
 
                         if (t >= downValue && t <= upValue)
                         {
@@ -792,18 +792,18 @@ class LFrmLogin : LFrmBase
                             var sub = t - downValue;
                             if (sub > ppt2 / 2)
                             {
-                                oValue = ppt2 / 2 / pGroup * pValue - ((sub - ppt2 / 2) / pGroup) * pValue;
+                                pulse = ppt2 / 2 / phaseLength * peak - ((sub - ppt2 / 2) / phaseLength) * peak;
                             }
                             else
                             {
-                                oValue = sub / pGroup * pValue;
+                                pulse = sub / phaseLength * peak;
                             }
                             break;
 
                         }
                     }
-                    color = new Color(r, 1, 1, oValue * 1.2f);
-                    scale = oValue;
+                    color = new Color(r, 1, 1, pulse * 1.2f);
+                    scale = pulse;
 
                     x += left ? -XSpeed : XSpeed;
                     y -= YSpeed;
@@ -821,9 +821,9 @@ class LFrmLogin : LFrmBase
 
 
 
-    class LoadingParticle_2 : LoadingParticle
+    class CometParticle : LoadingParticle
     {
-        struct LoadingParticle_2_info
+        struct CometFrame
         {
             public int frame;
             public float x;
@@ -835,37 +835,37 @@ class LFrmLogin : LFrmBase
         }
         int frametimer;
 
-        List<LoadingParticle_2_info> infos1;
-        List<LoadingParticle_2_info> infos2;
-        List<LoadingParticle_2_info> infos3;
+        List<CometFrame> comet1;
+        List<CometFrame> comet2;
+        List<CometFrame> comet3;
         LImage imgComet;
-        public LoadingParticle_2()
+        public CometParticle()
         {
-            infos1 = new List<LoadingParticle_2_info>();
-            infos1.Add(new LoadingParticle_2_info { frame = 58, o = 0.8f, x = 75.95f, y = 178.85f, angle = 30f, scale = 0.617f, isFilpx = true });
-            infos1.Add(new LoadingParticle_2_info { frame = 100, o = 1f, x = -229.8f, y = -77.7f, angle = 60f, scale = 0.617f, isFilpx = true });
-            infos1.Add(new LoadingParticle_2_info { frame = 140, o = -1.2f, x = -393f, y = -359f, angle = 72f, scale = 0.617f, isFilpx = true });
+            comet1 = new List<CometFrame>();
+            comet1.Add(new CometFrame { frame = 58, o = 0.8f, x = 75.95f, y = 178.85f, angle = 30f, scale = 0.617f, isFilpx = true });
+            comet1.Add(new CometFrame { frame = 100, o = 1f, x = -229.8f, y = -77.7f, angle = 60f, scale = 0.617f, isFilpx = true });
+            comet1.Add(new CometFrame { frame = 140, o = -1.2f, x = -393f, y = -359f, angle = 72f, scale = 0.617f, isFilpx = true });
 
 
 
-            infos2 = new List<LoadingParticle_2_info>();
-            infos2.Add(new LoadingParticle_2_info { frame = 92, o = 1, x = 396.7f, y = -34.5f, angle = 10f, scale = 0.802f, isFilpx = true });
-            infos2.Add(new LoadingParticle_2_info { frame = 122, o = 1, x = 22.4f, y = -125f, angle = 30f, scale = 0.802f, isFilpx = true });
-            infos2.Add(new LoadingParticle_2_info { frame = 150, o = -0.5f, x = -343.7f, y = -196.9f, angle = 50f, scale = 0.802f, isFilpx = true });
+            comet2 = new List<CometFrame>();
+            comet2.Add(new CometFrame { frame = 92, o = 1, x = 396.7f, y = -34.5f, angle = 10f, scale = 0.802f, isFilpx = true });
+            comet2.Add(new CometFrame { frame = 122, o = 1, x = 22.4f, y = -125f, angle = 30f, scale = 0.802f, isFilpx = true });
+            comet2.Add(new CometFrame { frame = 150, o = -0.5f, x = -343.7f, y = -196.9f, angle = 50f, scale = 0.802f, isFilpx = true });
 
-            infos3 = new List<LoadingParticle_2_info>();
-            infos3.Add(new LoadingParticle_2_info { x = -734f, y = -0.5f, angle = -5.2f, scale = 1f, });
-            infos3.Add(new LoadingParticle_2_info { frame = 40, o = 1.2f, x = -147.45f, y = -35f, angle = -46.9f, scale = 1f });
-            infos3.Add(new LoadingParticle_2_info { frame = 82, o = -1f, x = 283f, y = -341.85f, angle = -62f, scale = 1f });
+            comet3 = new List<CometFrame>();
+            comet3.Add(new CometFrame { x = -734f, y = -0.5f, angle = -5.2f, scale = 1f, });
+            comet3.Add(new CometFrame { frame = 40, o = 1.2f, x = -147.45f, y = -35f, angle = -46.9f, scale = 1f });
+            comet3.Add(new CometFrame { frame = 82, o = -1f, x = 283f, y = -341.85f, angle = -62f, scale = 1f });
 
 
             imgComet = LContent.LoadImage(LContent.PATH_UI + "login/comet.png");
         }
 
-        private LoadingParticle_2_info ComputeDrawInfo(int frame, List<LoadingParticle_2_info> list)
+        private CometFrame ComputeDrawInfo(int frame, List<CometFrame> list)
         {
             var begin = list[0];
-            LoadingParticle_2_info end;
+            CometFrame end;
             if (frame >= list[1].frame)
             {
                 begin = list[1];
@@ -878,7 +878,7 @@ class LFrmLogin : LFrmBase
             }
             var rate = (float)(frame - begin.frame) / (end.frame - begin.frame);
 
-            return new LoadingParticle_2_info
+            return new CometFrame
             {
                 x = begin.x + (end.x - begin.x) * rate + 445f,
                 y = begin.y + (end.y - begin.y) * rate + 1085f,
@@ -891,32 +891,32 @@ class LFrmLogin : LFrmBase
 
         public override void Draw(LGraphics g)
         {
-            if (frametimer >= infos1[0].frame)
+            if (frametimer >= comet1[0].frame)
             {
-                if (frametimer < infos1[2].frame)
+                if (frametimer < comet1[2].frame)
                 {
-                    var a = ComputeDrawInfo(frametimer, infos1);
+                    var info = ComputeDrawInfo(frametimer, comet1);
 
-                    g.Draw(imgComet, a.x, a.y, color: new Color(1, 1, 1, a.o), origin: Vector2.zero, rotation: a.angle, scale: (a.isFilpx ? new Vector2(-1, 1) : Vector2.one) * a.scale);
+                    g.Draw(imgComet, info.x, info.y, color: new Color(1, 1, 1, info.o), origin: Vector2.zero, rotation: info.angle, scale: (info.isFilpx ? new Vector2(-1, 1) : Vector2.one) * info.scale);
                 }
             }
 
-            if (frametimer >= infos2[0].frame)
+            if (frametimer >= comet2[0].frame)
             {
-                if (frametimer < infos2[2].frame)
+                if (frametimer < comet2[2].frame)
                 {
-                    var a = ComputeDrawInfo(frametimer, infos2);
-                    g.Draw(imgComet, a.x, a.y, color: new Color(1, 1, 1, a.o), origin: Vector2.zero, rotation: a.angle, scale: (a.isFilpx ? new Vector2(-1, 1) : Vector2.one) * a.scale);
+                    var info = ComputeDrawInfo(frametimer, comet2);
+                    g.Draw(imgComet, info.x, info.y, color: new Color(1, 1, 1, info.o), origin: Vector2.zero, rotation: info.angle, scale: (info.isFilpx ? new Vector2(-1, 1) : Vector2.one) * info.scale);
                 }
             }
 
 
-            if (frametimer >= infos3[0].frame)
+            if (frametimer >= comet3[0].frame)
             {
-                if (frametimer < infos3[2].frame)
+                if (frametimer < comet3[2].frame)
                 {
-                    var a = ComputeDrawInfo(frametimer, infos3);
-                    g.Draw(imgComet, a.x, a.y, color: new Color(1, 1, 1, a.o), origin: Vector2.zero, rotation: a.angle, scale: (a.isFilpx ? new Vector2(-1, 1) : Vector2.one) * a.scale);
+                    var info = ComputeDrawInfo(frametimer, comet3);
+                    g.Draw(imgComet, info.x, info.y, color: new Color(1, 1, 1, info.o), origin: Vector2.zero, rotation: info.angle, scale: (info.isFilpx ? new Vector2(-1, 1) : Vector2.one) * info.scale);
                 }
             }
 

@@ -126,11 +126,11 @@ public class LFrmNotice : LFrmBase
 		m_btnOk.Click += (s, e) =>
 		{
 			IsVisable = true;
-			LTweenLite.To(0, 1f, 680, LLinear.EaseIn, rate2 =>
+			LTweenLite.To(0, 1f, 680, LLinear.EaseIn, rate =>
 				{
 					// Slides from 0 to minus Height and leaves OffsetY there; the tween in the
 					// next Show resets it.
-					OffsetY = (int)(-this.Height * rate2);
+					OffsetY = (int)(-this.Height * rate);
 
 				}, () =>
 				{

@@ -159,33 +159,33 @@ public static class LInput
         if (Input.touchCount > 1)
         {
             #region 选择判断
-            Touch _t0 = Input.GetTouch(0);
+            Touch touch0 = Input.GetTouch(0);
 
-            Touch _t1 = Input.GetTouch(1);
+            Touch touch1 = Input.GetTouch(1);
             // Scale is computed only when one of the first two touches moved, so still frames keep
             // scale 0 and the stored positions.
-            if (_t0.phase == TouchPhase.Moved || _t1.phase == TouchPhase.Moved)
+            if (touch0.phase == TouchPhase.Moved || touch1.phase == TouchPhase.Moved)
             {
-                Vector2 _p0c, _p1c;
-                Vector2 _p0p, _p1p;
-                _p0c = _t0.position;
-                _p1c = _t1.position;
-                _p0p = m_oldScalePosition1;
-                _p1p = m_oldScalePosition2;
+                Vector2 current0, current1;
+                Vector2 previous0, previous1;
+                current0 = touch0.position;
+                current1 = touch1.position;
+                previous0 = m_oldScalePosition1;
+                previous1 = m_oldScalePosition2;
                 // With no previous sample the current position is used, so the first pinch frame
                 // yields scale 0.
-                if (_p0p.x == -1 || _p0p.y == -1)
-                    _p0p = _p0c;
-                if (_p1p.x == -1 || _p1p.y == -1)
-                    _p1p = _p1c;
-                double _l1 = LMathHepler.GetDistance(_p0p, _p1p);
-                double _l2 = LMathHepler.GetDistance(_p0c, _p1c);
+                if (previous0.x == -1 || previous0.y == -1)
+                    previous0 = current0;
+                if (previous1.x == -1 || previous1.y == -1)
+                    previous1 = current1;
+                double oldDistance = LMathHepler.GetDistance(previous0, previous1);
+                double newDistance = LMathHepler.GetDistance(current0, current1);
                 // Positive when the fingers spread and negative when they close: distances of 300
                 // then 520 with a screen distance of 2000 give 220 / 2000 = 0.11.
-                scale = (float)((_l2 - _l1) / m_screenScaleDistance);
+                scale = (float)((newDistance - oldDistance) / m_screenScaleDistance);
 
-                m_oldScalePosition1 = _p0c;
-                m_oldScalePosition2 = _p1c;
+                m_oldScalePosition1 = current0;
+                m_oldScalePosition2 = current1;
             }
             #endregion
         }

@@ -243,23 +243,23 @@ public class LTextArea : LComponentBase
 
     private void ComputeTextSize()
     {
-        bool flag = true;
+        bool hasText = true;
         if (IsPassword)
         {
             if (string.IsNullOrEmpty(m_passwordStr))
             {
                 m_mulitTexts = new MulitLineData() { Lines = new MulitLine[0] };
                 m_textSize = Vector2.zero;
-                flag = false;
+                hasText = false;
             }
         }
         else if (string.IsNullOrEmpty(m_text))
         {
             m_mulitTexts = new MulitLineData() { Lines = new MulitLine[0] };
             m_textSize = Vector2.zero;
-            flag = false;
+            hasText = false;
         }
-        if (flag)
+        if (hasText)
         {
             if (AutoWidth)
             {

@@ -584,9 +584,9 @@ public class Loader : MonoBehaviour
 
         // frame is not used; a fixed 680 linear tween slides the form up by its own height, then
         // calls InternalClose.
-        LTweenLite.To(0, 1, 680, LLinear.EaseIn, (rate2) => 
+        LTweenLite.To(0, 1, 680, LLinear.EaseIn, (rate) => 
         {
-            @out.OffsetY = (int)(-@out.Height * rate2);
+            @out.OffsetY = (int)(-@out.Height * rate);
         }, () =>
         {
             @out.InternalClose();

@@ -26,13 +26,13 @@ namespace Assets.Script.LoginProxy
 
         public bool AutoLogin(string account)
         {
-            Loginx("auto");
+            CallActivityLogin("auto");
             return true;
         }
 
         public void Login(string account)
         {
-            Loginx("manual");
+            CallActivityLogin("manual");
         }
 
         public void Logoff()
@@ -46,7 +46,7 @@ namespace Assets.Script.LoginProxy
             }
         }
 
-        private void Loginx(string customparams)
+        private void CallActivityLogin(string customparams)
         {
             using (var unityClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
