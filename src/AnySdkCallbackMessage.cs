@@ -21,19 +21,19 @@ public class AnySdkCallbackMessage : MonoBehaviour
         JsonData data = json["data"];
         switch (callbackType)
         {
-            case "InitSDK":
+            case AnySdkConstants.CALLBACKTYPE_InitSDK:
                 this.OnInitResult(code, (String)data);
                 break;
-            case "Login":
+            case AnySdkConstants.CALLBACKTYPE_Login:
                 this.OnLoginResult(code, (String)data);
                 break;
-            case "ChangeAccount":
+            case AnySdkConstants.CALLBACKTYPE_ChangeAccount:
                 this.OnChangeAccountCallback(code, (String)data);
                 break;
-            case "ExitSDK":
+            case AnySdkConstants.CALLBACKTYPE_ExitSDK:
                 this.OnExitSDK(code, (String)data);
                 break;
-            case "BackToMain":
+            case AnySdkConstants.CALLBACKTYPE_BackToMain:
                 this.OnBackToMain();
                 break;
         }
@@ -51,7 +51,7 @@ public class AnySdkCallbackMessage : MonoBehaviour
         log(String.Format("AnySdkCallbackMessage - OnInitResult: code={0}, msg={1}", code, msg));
         // Unity's SendMessage logs an error if no component on this GameObject has setMessage.
         SendMessage("setMessage", String.Format("AnySdkCallbackMessage - OnInitResult: code={0}, msg={1}", code, msg));
-        if (code == 1)
+        if (code == AnySdkStatusCode.INIT_SUCCESS)
         {
         }
         else
@@ -66,11 +66,11 @@ public class AnySdkCallbackMessage : MonoBehaviour
         SendMessage("setMessage", String.Format("AnySdkCallbackMessage - OnLoginResult: code={0}, msg={1}", code, msg));
         // Code 1 passes the data string to webLogin, -1 is logged as leaving the login UI, and any
         // other code is logged as a failure.
-        if (code == 1)
+        if (code == AnySdkStatusCode.LOGIN_SUCCESS)
         {
             Assets.Script.LoginProxy.AnySdkGameLoader.Instatnce.webLogin(msg);
         }
-        else if (code == -1)
+        else if (code == AnySdkStatusCode.LOGIN_FAIL)
         {
             log("login UI exit, back to game UI");
         }
@@ -88,14 +88,14 @@ public class AnySdkCallbackMessage : MonoBehaviour
     {
         log(String.Format("AnySdkCallbackMessage - OnPayCallback: code={0}", code));
         Debug.Log(String.Format("AnySdkCallbackMessage - OnPayCallback: code={0}", code));
-        if (code == 1)
+        if (code == AnySdkStatusCode.PAY_SUCCESS)
         {
             String orderId = (String)jsonOrder["orderId"];
             int orderAmount = (int)jsonOrder["orderAmount"];
             String payWayName = (String)jsonOrder["payWayName"];
             log(String.Format("UCCallbackMessage - received order info: orderId={0}, orderAmount={1:0.00}, payWayName={2}", orderId, orderAmount, payWayName));
         }
-        else if (code == -1)
+        else if (code == AnySdkStatusCode.PAY_FAIL)
         {
         }
     }

@@ -92,11 +92,11 @@ public class FentevanCallbackMessage : MonoBehaviour
     {
         log(String.Format("FentevanCallbackMessage - OnPayCallback: code123={0}", code));
         Debug.Log(String.Format("FentevanCallbackMessage - OnPayCallback: code123={0}", code));
-        if (code == 1)
+        if (code == FentevanStatusCode.PAY_SUCCESS)
         {
 
         }
-        else if (code == -1)
+        else if (code == FentevanStatusCode.PAY_FAIL)
         {
 
         }

@@ -37,7 +37,7 @@ public class LFrmFloatingPrompt : LFrmBase
         X = 0;
 		// Scales 552 on a 1280-high layout to the logical height; for example, a LOGIC_HEIGHT of
 		// 1280 gives 552.
-		Y = 552f * Loader.LOGIC_HEIGHT / 1280f;
+		Y = 552f * Loader.LOGIC_HEIGHT / Loader.LOGIC_DEFAULT_HEIGHT;
     }
 
 	public void SetMessage(string message)

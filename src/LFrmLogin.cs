@@ -72,12 +72,12 @@ class LFrmLogin : LFrmBase
 
     public LFrmLogin()
     {
-        imgBackground = LContent.LoadImage(LContent.PATH_UI + "login/底图.png");
-        imgProgBackground = LContent.LoadImage(LContent.PATH_UI + "login/进度条底.png");
+        imgBackground = LContent.LoadImage(baseFolder + "底图.png");
+        imgProgBackground = LContent.LoadImage(baseFolder + "进度条底.png");
 
         InitLogin();
 
-        prog = new LProgressBarMask(this, LContent.LoadImage(LContent.PATH_UI + "login/进度条.png"));
+        prog = new LProgressBarMask(this, LContent.LoadImage(baseFolder + "进度条.png"));
         prog.X = 145;
         this.Status = LoginFofrmStatus.Loading;
     }

@@ -114,13 +114,13 @@ public class LFrmNotice : LFrmBase
 		};
 
 
-		m_background = LContent.LoadImage(LContent.PATH_UI + "login/版本公告-1280_01.png");
+		m_background = LContent.LoadImage(baseFolder + "版本公告-1280_01.png");
 		imgTitle = LContent.LoadImage(baseFolder + "版本公告文字_01.png");
 
 
 		imgVersionBG = LContent.LoadImage(baseFolder + "版本好文字底_01.png");
 
-		m_btnOk = new LButtonZoom(this, LContent.LoadImage(LContent.PATH_UI + "login/ConfirmButton.png"));
+		m_btnOk = new LButtonZoom(this, LContent.LoadImage(baseFolder + "ConfirmButton.png"));
 		m_btnOk.X = (m_background.Width - m_btnOk.Bounds.width) / 2;
 		m_btnOk.Y = 996;
 		m_btnOk.Click += (s, e) =>

@@ -242,7 +242,7 @@ public class LGraphics
 				DPI_FIXED = Math.Max(MAX_DPI, MIN_DPI - (DPI - MIN_DPI));
 			}
 
-			Loader.LOGIC_HEIGHT = (Loader.LOGIC_WIDTH / 1280) * 1280 / ((float)m_viewportWidth / (float)m_viewprotHeight) / DPI_FIXED;
+			Loader.LOGIC_HEIGHT = Loader.LOGIC_WIDTH / DPI / DPI_FIXED;
 			m_logicBounds = new Rect(0, 0, Loader.LOGIC_WIDTH, Loader.LOGIC_HEIGHT);
 			float delta = DPI_FIXED * Loader.LOGIC_WIDTH / 4f;
 			m_fillLogicBounds = new Rect(-delta, -1, Loader.LOGIC_WIDTH + delta * 2, Loader.LOGIC_HEIGHT + 2);

@@ -18,16 +18,16 @@ public class LovePlayCallbackMessage : MonoBehaviour {
         int code = (int)jd["code"];
         JsonData data = jd["data"];
         switch (callbackType) {
-            case "InitSDK":
+            case LovePlayConstants.CALLBACKTYPE_InitSDK:
                 OnInitResult(code, (string)data);
                 break;
-            case "Login":
+            case LovePlayConstants.CALLBACKTYPE_Login:
                 OnLoginResult(code, (string)data);
                 break;
-            case "ChangeAccount":
+            case LovePlayConstants.CALLBACKTYPE_ChangeAccount:
                 OnChangeAccountCallback(code, (string)data);
                 break;
-            case "BackToMain":
+            case LovePlayConstants.CALLBACKTYPE_BackToMain:
                 OnBackToMain();
                 break;
         }
@@ -42,7 +42,7 @@ public class LovePlayCallbackMessage : MonoBehaviour {
     private void OnInitResult(int code, string msg) {
         log(string.Format("OnLovePlayCallback - OnInitResult: code={0}, msg={1}", code, msg));
         SendMessage("setMessage", string.Format("OnLovePlayCallback - OnInitResult: code={0}, msg={1}", code, msg));
-        if (code == 10) {
+        if (code == LovePlayStatusCode.INIT_SUCCESS) {
             // 初始化SDK成功
         } else {
             log(string.Format("Failed initing LovePlay game sdk, code={0}, msg={1}",  code, msg));
@@ -53,10 +53,10 @@ public class LovePlayCallbackMessage : MonoBehaviour {
     private void OnLoginResult(int code, string msg) {
         log(string.Format("OnLovePlayCallback - OnLoginResult: code={0}, msg={1}", code, msg));
         SendMessage("setMessage", string.Format("OnLovePlayCallback - OnLoginResult: code={0}, msg={1}", code, msg));
-        if (code == 1) {
+        if (code == LovePlayStatusCode.LOGIN_SUCCESS) {
             // 登录成功
             Assets.Script.LoginProxy.LovePlayGameLoader.Instatnce.webLogin(msg);
-        }  else if (code == -1) {
+        }  else if (code == LovePlayStatusCode.LOGIN_FAIL) {
             log("login UI exit, back to game UI");
         } else {
             log(string.Format("Failed login, code={0}, msg={1}",  code, msg));

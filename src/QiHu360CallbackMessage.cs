@@ -89,10 +89,10 @@ public class QiHu360CallbackMessage : MonoBehaviour
     {
         log(String.Format("QiHu360CallbackMessage - OnPayCallback: code={0}", code));
         Debug.Log(String.Format("QiHu360CallbackMessage - OnPayCallback: code={0}", code));
-        if (code == 1)
+        if (code == QiHu360StatusCode.PAY_SUCCESS)
         {
         }
-        else if (code == -1)
+        else if (code == QiHu360StatusCode.PAY_FAIL)
         {
 
         }

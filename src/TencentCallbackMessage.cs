@@ -71,7 +71,7 @@ public class TencentCallbackMessage : MonoBehaviour
     {
         log(String.Format("AnySdkCallbackMessage - OnPayCallback: code={0}", code));
         Debug.Log(String.Format("AnySdkCallbackMessage - OnPayCallback: code={0}", code));
-        if (code == 1)
+        if (code == TencentStatusCode.PAY_SUCCESS)
         {
             string orderId = (string)jsonOrder["orderId"];
             int orderAmount = (int)jsonOrder["orderAmount"];
@@ -79,7 +79,7 @@ public class TencentCallbackMessage : MonoBehaviour
 
             log(String.Format("UCCallbackMessage - received order info: orderId={0}, orderAmount={1:0.00}, payWayName={2}", orderId, orderAmount, payWayName));
         }
-        else if (code == -1)
+        else if (code == TencentStatusCode.PAY_FAIL)
         {
 
         }
