@@ -22,7 +22,7 @@ public class FentevanGameSdk : MonoBehaviour
 
     public static void destroy()
     {
-        log(string.Format("Unity3D destroy calling..."));
+        log("Unity3D destroy calling...");
     }
 
     private static void callSdkApi(string apiName, params object[] args)

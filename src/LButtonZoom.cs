@@ -115,7 +115,7 @@ public class LButtonZoom : LButton
 					bool isBig=m_timeLeft>UpAnimationTime;
 					var targetScale=isBig?EnterScaleRate:ClickScaleRate;
 					var animationTime=isBig?DownAnimationTime:UpAnimationTime;
-					var percent=(float)(m_timeLeft-(isBig?UpAnimationTime:0))/(float)(animationTime);					
+					var percent=(float)(m_timeLeft-(isBig?UpAnimationTime:0))/animationTime;					
 					m_currentScale+=(targetScale-m_currentScale)*percent;
 					if (isBig)
 					{
@@ -140,7 +140,7 @@ public class LButtonZoom : LButton
 					}
 					var targetScale=m_mode==0?EnterScaleRate:ClickScaleRate;
 					var animationTime=m_mode==0?DownAnimationTime:UpAnimationTime;
-					var percent=(float)m_timeLeft/(float)animationTime;
+					var percent=(float)m_timeLeft/animationTime;
 					
 					m_currentScale += (targetScale - m_currentScale) * percent;
 					

@@ -308,8 +308,7 @@ public static class LContent
 						string ext = Path.GetExtension(file);
 						if (ext == ".pvr" || ext == ".apvr")
 						{
-							MemoryStream cstream = new MemoryStream(data);
-							using (var cbr = new BinaryReader(cstream))
+							using (var cstream = new MemoryStream(data))
 							{
 								using (var buffer = new MemoryStream())
 								{
@@ -688,8 +687,7 @@ public static class LContent
                     string ext = Path.GetExtension(link.Inculde);
                     if (ext == ".pvr" || ext == ".apvr")
                     {
-                        MemoryStream cstream = new MemoryStream(data);
-                        using (var cbr = new BinaryReader(cstream))
+                        using (var cstream = new MemoryStream(data))
                         {
                             using (var buffer = new MemoryStream())
                             {

@@ -21,11 +21,11 @@ public class LDataListView : LComponentBase
         m_dataLength = GetDataLength == null ? 0 : GetDataLength();
 
         Vector2 dataSize = DataSize;
-        m_columnCount = m_dataLength == 0 ? 0 : (int)Math.Ceiling((float)(DrawSize.x / dataSize.x));
-        m_rowCount = m_dataLength == 0 ? 0 : (int)Math.Ceiling((float)(DrawSize.y / dataSize.y));
+        m_columnCount = m_dataLength == 0 ? 0 : (int)Math.Ceiling(DrawSize.x / dataSize.x);
+        m_rowCount = m_dataLength == 0 ? 0 : (int)Math.Ceiling(DrawSize.y / dataSize.y);
         m_showCount = m_columnCount * m_rowCount;
         m_maxColumn = ColumnShowCount;
-        int maxRow = (int)Math.Ceiling((float)m_dataLength / (float)m_maxColumn);
+        int maxRow = (int)Math.Ceiling((float)m_dataLength / m_maxColumn);
         float mx = m_dataLength <= 1 ? dataSize.x - DrawSize.x % dataSize.x : 0;
         float my = dataSize.y - DrawSize.y % dataSize.y;
         m_maxDepthX = (int)(m_maxColumn >= m_columnCount ? (m_maxColumn - m_columnCount) * dataSize.x + (mx != 0 ? mx : 0) : 0) + ScrollAddValueX;
@@ -33,7 +33,7 @@ public class LDataListView : LComponentBase
 
         if (UpdataData != null)
         {
-            int py1 = (int)((m_depthY / dataSize.y));
+            int py1 = (int)(m_depthY / dataSize.y);
             int py2 = py1 + m_rowCount + (m_depthY % dataSize.y != 0 ? 1 : 0);
             int px1 = (int)(m_depthX / dataSize.x);
             int px2 = px1 + m_columnCount + (m_depthX % dataSize.x != 0 ? 1 : 0);
@@ -263,7 +263,7 @@ public class LDataListView : LComponentBase
             int py = (int)(Parent.Y + Y);
             g.Clip(px, py, (int)DrawSize.x, (int)DrawSize.y);
             Vector2 dataSize = DataSize;
-            int py0 = (int)((m_depthY / dataSize.y));
+            int py0 = (int)(m_depthY / dataSize.y);
             int py1 = py0 + m_rowCount + ((m_depthY % dataSize.y != 0) ? 1 : 0);
             int px0 = (int)(m_depthX / dataSize.x);
             int px1 = px0 + m_columnCount + ((m_depthX % dataSize.x != 0) ? 1 : 0);
@@ -314,9 +314,9 @@ public class LDataListView : LComponentBase
     public Vector2 GetDataLocationForMining(int index)
     {
         Vector2 dataSize = new Vector2(DataSize.x * Scale.x, DataSize.y * Scale.y);
-        m_rowCount = (int)Math.Ceiling((float)(DrawSize.y / dataSize.y));
-        m_columnCount = (int)Math.Ceiling((float)(DrawSize.x / dataSize.x));
-        int py0 = (int)((m_depthY / dataSize.y));
+        m_rowCount = (int)Math.Ceiling(DrawSize.y / dataSize.y);
+        m_columnCount = (int)Math.Ceiling(DrawSize.x / dataSize.x);
+        int py0 = (int)(m_depthY / dataSize.y);
         int py1 = py0 + m_rowCount + ((m_depthY % dataSize.y != 0) ? 1 : 0);
         int px0 = (int)(m_depthX / dataSize.x);
         int px1 = px0 + m_columnCount + ((m_depthX % dataSize.x != 0) ? 1 : 0);
@@ -394,7 +394,7 @@ public class LDataListView : LComponentBase
     public int ScrollAddValueY { get; set; }
     public int ColumnShowCount
     {
-        get { return m_customColumnCount == -1 ? m_dataLength == 0 ? 0 : (int)Math.Ceiling((float)(DrawSize.x / DataSize.x)) : m_customColumnCount; }
+        get { return m_customColumnCount == -1 ? m_dataLength == 0 ? 0 : (int)Math.Ceiling(DrawSize.x / DataSize.x) : m_customColumnCount; }
         set { m_customColumnCount = value; }
     }
     public int SpeedTimes = 1;

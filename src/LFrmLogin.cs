@@ -168,7 +168,7 @@ class LFrmLogin : LFrmBase
     private void InitLogin()
     {
         imgGameServerBG = LContent.LoadImage(baseFolder + "普通文字底框.png");
-        offsetY = (int)GetRate((int)-160, 0);
+        offsetY = (int)GetRate(-160, 0);
 
         imgLogo = new LCImage(this);
         imgLogo.Image = LContent.LoadImage(baseFolder + "冒险替代名.png");
@@ -770,7 +770,7 @@ class LFrmLogin : LFrmBase
                     int phases = 2;
                     float pulse = 0f;
 
-                    float peak = (1f / phases);
+                    float peak = 1f / phases;
                     float phaseLength = 1f / phases;
 
                     float downValue = 0;
@@ -780,8 +780,7 @@ class LFrmLogin : LFrmBase
                     {
 
                         var phaseStart = i * phaseLength;
-                        var ppt2 = phaseLength;
-                        var phaseEnd = phaseStart + ppt2;
+                        var phaseEnd = phaseStart + phaseLength;
 
                         downValue = 1f - phaseEnd;
                         upValue = 1f - phaseStart;
@@ -790,9 +789,9 @@ class LFrmLogin : LFrmBase
                         {
 
                             var sub = t - downValue;
-                            if (sub > ppt2 / 2)
+                            if (sub > phaseLength / 2)
                             {
-                                pulse = ppt2 / 2 / phaseLength * peak - ((sub - ppt2 / 2) / phaseLength) * peak;
+                                pulse = phaseLength / 2 / phaseLength * peak - ((sub - phaseLength / 2) / phaseLength) * peak;
                             }
                             else
                             {

@@ -232,7 +232,7 @@ public class LGraphics
 		{
 			m_viewportWidth = Screen.width;
 			m_viewprotHeight = Screen.height;
-			DPI = (float)m_viewportWidth / (float)m_viewprotHeight;
+			DPI = m_viewportWidth / m_viewprotHeight;
 			DPI_FIXED = 1f;
 			if (DPI < MIN_DPI)
 			{
@@ -247,10 +247,10 @@ public class LGraphics
 			float delta = DPI_FIXED * Loader.LOGIC_WIDTH / 4f;
 			m_fillLogicBounds = new Rect(-delta, -1, Loader.LOGIC_WIDTH + delta * 2, Loader.LOGIC_HEIGHT + 2);
 			m_screenBounds = new Rect(0, 0, m_viewportWidth, m_viewprotHeight);
-			GuiScaleFactor = (float)m_viewportWidth / (float)Loader.LOGIC_WIDTH;
+			GuiScaleFactor = m_viewportWidth / Loader.LOGIC_WIDTH;
 			Matrix4x4 ret = new Matrix4x4();
-			ret[0] = 2.0f * (m_viewportWidth > 0 ? DPI_FIXED / (float)(m_viewportWidth - 1) : 0) * GuiScaleFactor;
-			ret[5] = 2.0f * (m_viewprotHeight > 0 ? -DPI_FIXED / (float)(m_viewprotHeight - 1) : 0) * GuiScaleFactor;
+			ret[0] = 2.0f * (m_viewportWidth > 0 ? DPI_FIXED / (m_viewportWidth - 1) : 0) * GuiScaleFactor;
+			ret[5] = 2.0f * (m_viewprotHeight > 0 ? -DPI_FIXED / (m_viewprotHeight - 1) : 0) * GuiScaleFactor;
 			ret[10] = 1f;
 			ret[15] = 1f;
 			ret[3] = -1f;
@@ -668,8 +668,8 @@ public class LGraphics
 			else
 			{
 				totalWidth = totalWidth + glyphImage.HorizontalAdvance;
-				if (totalHeight < (int)glyphImage.Height)
-					totalHeight = (int)glyphImage.Height;
+				if (totalHeight < glyphImage.Height)
+					totalHeight = glyphImage.Height;
 			}
 		}
 		return new Vector2(totalWidth, totalHeight);

@@ -214,8 +214,7 @@ public static class LMathHepler
         double yd = p1.y - p2.y;
 
         // Computed in double from the float components and returned as double.
-        double dist = Math.Sqrt((xd * xd) + (yd * yd));
-        return (dist);
+        return Math.Sqrt((xd * xd) + (yd * yd));
     }
 
     /// <summary>

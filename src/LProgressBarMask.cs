@@ -24,8 +24,6 @@ public class LProgressBarMask : LComponentBase
 
     public float MaxWidth { get; set; }
 
-    public Vector2 Scale { get; set; }
-
     public int Height
     {
         get

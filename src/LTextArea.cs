@@ -168,8 +168,7 @@ public class LTextArea : LComponentBase
             }
         }
         MulitLineData ret = new MulitLineData();
-        float height = tempHeight;
-        ret.Size = new Vector2(x, height * FontScale.y);
+        ret.Size = new Vector2(x, tempHeight * FontScale.y);
         ret.Lines = new MulitLine[] { new MulitLine() { Y = 0, Text = line } };
         return ret;
     }

@@ -77,7 +77,7 @@ public class Loader : MonoBehaviour
         {
             // Audio stays on unless the saved SettingAudioSwitch is 0; a missing key defaults to
             // 1.
-            mainAudioSource.enabled = PlayerPrefs.GetInt("SettingAudioSwitch", 1) == 0 ? false : true;
+            mainAudioSource.enabled = PlayerPrefs.GetInt("SettingAudioSwitch", 1) != 0;
         }
 
         // Files needed before the game program arrives: the language table, then config and
@@ -364,7 +364,7 @@ public class Loader : MonoBehaviour
                 FrmPrompt.Update(timer);
             }
 
-            if (FrmNotice.IsVisable == true)
+            if (FrmNotice.IsVisable)
             {
                 FrmNotice.Update(timer);
             }
@@ -378,7 +378,7 @@ public class Loader : MonoBehaviour
 
             FrmLogin.Draw(m_graphics);
 
-            if (FrmNotice.IsVisable == true)
+            if (FrmNotice.IsVisable)
             {
                 FrmNotice.Draw(m_graphics);
             }

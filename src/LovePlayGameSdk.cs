@@ -7,25 +7,25 @@ public class LovePlayGameSdk : MonoBehaviour
 
     public static void init()
     {
-        log(string.Format("Unity3D init calling..."));
+        log("Unity3D init calling...");
         callSdkApi("initSDK");
     }
 
     public static void login()
     {
-        log(string.Format("Unity3D login calling..."));
+        log("Unity3D login calling...");
         callSdkApi("login");
     }
 
     public static void logout()
     {
-        log(string.Format("Unity3D logout calling..."));
+        log("Unity3D logout calling...");
         callSdkApi("logout");
     }
 
     public static void destroy()
     {
-        log(string.Format("Unity3D destroy calling..."));
+        log("Unity3D destroy calling...");
         callSdkApi("destroy");
     }
 

@@ -27,7 +27,7 @@ public class QiHu360GameSdk : MonoBehaviour
 
     public static void destroy()
     {
-        log(string.Format("Unity3D destroy calling..."));
+        log("Unity3D destroy calling...");
         callSdkApi("destroy");
     }
 

@@ -52,12 +52,12 @@ public class TencentCallbackMessage : MonoBehaviour
         Debug.Log(String.Format("TencentCallbackMessage - OnLoginResult: code={0}", code));
         if (code == TencentStatusCode.LOGIN_SUCCESS)
         {
-            var openid = ((string)jsonOrder["openid"]);
-            var openkey = ((string)jsonOrder["openkey"]);
-            var userip = ((string)jsonOrder["userip"]);
-            var platformType = ((int)jsonOrder["platformType"]);
-            var mid = ((string)jsonOrder["mid"]);
-            log(string.Format("login success"));
+            var openid = (string)jsonOrder["openid"];
+            var openkey = (string)jsonOrder["openkey"];
+            var userip = (string)jsonOrder["userip"];
+            var platformType = (int)jsonOrder["platformType"];
+            var mid = (string)jsonOrder["mid"];
+            log("login success");
             TencentGameLoader.Instatnce.webLogin(openid, openkey, userip, platformType.ToString(), mid);
 
         }

@@ -27,8 +27,7 @@ namespace Assets.Script.LoginProxy
             {
                 byte2String.Append(targetData[i].ToString("x").PadLeft(2, '0'));
             }
-            string str = byte2String.ToString();
-            return str;
+            return byte2String.ToString();
         }
 
         private string secret = "YOUR_SIGN_SECRET";
